@@ -2,7 +2,6 @@ using UnityEngine;
 using DG.Tweening;
 using System.Collections;
 using System;
-using som;
 using UnityEngine.UI;
 
 public class ScoreContral : MonoBehaviour {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using DG.Tweening;
-using som;
 
 public class SwitchContral : MonoBehaviour {
 	Transform _switchOn;

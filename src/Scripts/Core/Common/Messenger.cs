@@ -1,8 +1,8 @@
+// Named events between scenes and pop-ups ("event_unlock_levels", "event_unlock_full", "event_replace_scene").
 using System.Collections.Generic;
 
 public delegate void Callback();
 
-// Named events between scenes and pop-ups ("event_unlock_levels", "event_unlock_full", "event_replace_scene").
 public static class Messenger
 {
     static Dictionary<string, Callback> _events = new Dictionary<string, Callback>();

@@ -81,7 +81,7 @@ public class CollisionTriggerTool : BaseTool
 
     protected virtual void OnToolHover(Collider2D[] hoverObjs)
     {
-        if (this.colliders != null && this.colliders.Length > 0)
+        if (hoverObjs != null && hoverObjs.Length > 0)
         {
             m_onHoverCollisions.Invoke();
         }

@@ -203,5 +203,9 @@ public static class Host
         if (cur != null) b.Append(" spine=").Append(cur.Animation.Name);
         var faded = sk?.Slots.Where(x => N(x.A) != "1.00").Select(x => x.Data.Name + ":" + N(x.A)).ToList();
         if (faded != null && faded.Count > 0) b.Append(" slots=").Append(string.Join(",", faded));
+        // slots given an image of their own (DressChangeSlotTexContral): slot=texture
+        var pics = sk?.Slots.Select(x => (x.Data.Name, T: (((x.Attachment as Spine.RegionAttachment)?.RendererObject as Spine.AtlasRegion)?.page.rendererObject as Material)?.mainTexture))
+            .Where(x => x.T != null).Select(x => x.Name + "=" + x.T.name).ToList();
+        if (pics != null && pics.Count > 0) b.Append(" images=").Append(string.Join(",", pics));
     }
 }

@@ -5,9 +5,18 @@ public static class Registry
 {
     public static void Register()
     {
-        foreach (var name in new[] { "Story", "Map", "Level1", "Level2", "Level3", "Level4", "Level5", "Level6" })
-            Engine.RegisterScene(name, () => { });
         LaunchScene.Register();
         CommonPrefabs.Register();
+        Popups.Register(); StorePrefab.Register();
+        StoryScene.Register();
+        MapScene.Register();
+        RateUsPrefab.Register();
+        LevelPop.Register(); Tips.Register();
+        Level1Scene.Register();
+        DialogPop.Register(); ProgressBarPrefab.Register(); Level2Scene.Register();
+        Level5Scene.Register();
+        Level6Scene.Register();
+        Level3Scene.Register();
+        Level4Scene.Register();
     }
 }

@@ -186,9 +186,10 @@ namespace UnityEngine
             return default;
         }
 
+        bool live => self && (transform.p == null || transform.p.gameObject.live); // active, and still so while being destroyed (as Unity's OnDisable sees it)
         IEnumerable<Component> Below(bool inactive)
         {
-            if (!inactive && !activeInHierarchy) yield break;
+            if (!inactive && !live) yield break;
             foreach (var c in comps.ToArray()) yield return c;
             foreach (var k in transform.kids.ToArray())
                 if (inactive || k.gameObject.self)

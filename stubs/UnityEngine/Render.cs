@@ -58,6 +58,7 @@ namespace UnityEngine
 
         T Get<T>(string n, T def) => props.TryGetValue(n, out var v) && v is T t ? t : def;
         public void SetInt(string name, int value) { props[name] = (float)value; }
+        public int GetInt(string name) => (int)Get(name, 0f);
         public void SetFloat(string name, float value) { props[name] = value; }
         public void SetColor(string name, Color value) { props[name] = value; }
         public void SetTexture(string name, Texture value) { props[name] = value; }

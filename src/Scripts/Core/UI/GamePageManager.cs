@@ -44,6 +44,12 @@ public abstract class GamePageManager : MonoBehaviour
             OnLoadingRemoved();
     }
 
+    void OnDestroy()
+    {
+        if (SceneLoading2.current != null)
+            SceneLoading2.current.OnRemoved -= OnLoadingRemoved;
+    }
+
     protected void ShowSceneLock(int levelId, Action onOpen)
     {
         if (!UnlockManager.instance.isLevelLocked(levelId))

@@ -46,13 +46,14 @@ public class Level2Tests
         var keys = new[] { "play fresh", "play ouch", "play t4Ok, much better", "play story1", "play levelFinish", "scene Map" };
         Assert.Equal(keys, output.Where(keys.Contains));
         Assert.Equal(2, PlayerPrefs.GetInt("MaxCompleteLevel"));
-        Assert.DoesNotContain(output, l => l.StartsWith("error"));
+        Assert.Empty(output.Where(l => l.StartsWith("error")));
     }
 
     [Fact]
     public void DialogReadsItsTableAndStepsThroughPages()
     {
         var output = TestKit.Start();
+        Host.Exec("wait 12");
         var pop = Resources.Load<GameObject>("DialogPop").GetComponent<DialogPopManager>();
         var table = pop.MyDecode("a@\"b@\"\"c\"\"\"@\r\nd@e");
         Assert.Equal(new[] { "a", "b@\"c\"", "" }, table[0]);
@@ -77,10 +78,9 @@ public class Level2Tests
         Engine.Run(5);
         Assert.Equal(new[] { 1, 2 }, played);
         Assert.Equal(new[] { 1, 2 }, stopped);
-        System.Console.WriteLine(string.Join("|", output));
         Assert.Equal(1, ended);
         Assert.Null(GameObject.Find("/DialogPop(Clone)"));
-        Assert.DoesNotContain(output, l => l.StartsWith("error"));
+        Assert.Empty(output.Where(l => l.StartsWith("error")));
     }
 
     // A bench scene: /Canvas with a tool at (-6,0) dropped on /zone (3x2 at the origin).
@@ -104,6 +104,7 @@ public class Level2Tests
     public void BubbleToolStopsAtItsCountAndKeepsBubblesApart()
     {
         var output = TestKit.Start();
+        Host.Exec("wait 12");
         int added = 0, completed = 0;
         var tool = Bench<BubbleTool>("BubbleBench", t =>
         {
@@ -123,13 +124,14 @@ public class Level2Tests
         for (int i = 0; i < bubbles.Count; i++)
             for (int j = i + 1; j < bubbles.Count; j++)
                 Assert.True(Vector2.Distance(bubbles[i].position, bubbles[j].position) > 0.3f);
-        Assert.DoesNotContain(output, l => l.StartsWith("error"));
+        Assert.Empty(output.Where(l => l.StartsWith("error")));
     }
 
     [Fact]
     public void BubbleRemoveToolRemovesOnlyBubblesWithinReach()
     {
         var output = TestKit.Start();
+        Host.Exec("wait 12");
         int completed = 0;
         Transform Bubble(float x) { return Obj("/zone/bubble" + x).At(x, 0).transform; }
         var tool = Bench<BubbleRemoveTool>("RemoveBench", t => t.TriggerPos = new List<Transform> { t.gameObject.Obj("trigger").transform });
@@ -149,6 +151,6 @@ public class Level2Tests
         Assert.Empty(tool._bubble);
         Assert.Equal(1, completed);
         Assert.True(tool.toolFinished);
-        Assert.DoesNotContain(output, l => l.StartsWith("error"));
+        Assert.Empty(output.Where(l => l.StartsWith("error")));
     }
 }

@@ -20,12 +20,14 @@ public class Level4Tests
         "drag " + Tools + "tool2 /Content/waterZone", "wait 2",
         "click /Content/mainPanel/switch", "wait 2",
         "drag " + Tools + "tool3 /Content/colourZone", "wait 2",
+        "click /Canvas/ToolsPlate2nd/color2", "wait 1", "click /MiniStore(Clone)/PopUp/BtnBuy", "wait 2",
+        "click /MiniStore(Clone)/PopUp/BtnClose", "wait 1",
         "drag /Canvas/ToolsPlate2nd/color3 /Content/colourZone", "wait 2",
         "drag " + Tools + "tool4 /Content/stirZone", "wait 2",
         "click " + Pops + "stirMachine(Clone)/PopUp/Switch", "wait 9",
         "drag " + Tools + "tool5 /Content/glassZone", "wait 2",
         "click " + Glasses + "ChoosePanel/glass1", "wait 1",
-        "click " + Glasses + "Waterbot", "wait 100",
+        "click " + Glasses + "Waterbot", "wait 120",
     };
 
     static List<string> StartLevel()

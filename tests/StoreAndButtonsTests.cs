@@ -61,7 +61,7 @@ public class StoreAndButtonsTests
         Host.Exec("click " + Btns + "BtnHome");
         Host.Exec("wait 0.5");
         Host.Exec("click /PopComm(Clone)/PopUp/BtnYes");
-        Host.Exec("wait 3");
+        Host.Exec("wait 6");
         Assert.Equal("scene Map", output.Last(l => l.StartsWith("scene")));
         Assert.DoesNotContain(output, l => l.StartsWith("error"));
     }

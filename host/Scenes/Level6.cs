@@ -1,7 +1,7 @@
 // Scene "Level6", the date: the dressed model, the ice cream stand and its table with two places, the tool tray.
+// Layout (world units): tray at y=4 (tools x=-4..4), places at y=-1 (x=-3, 3): a straight drag crosses no other place.
 using Spine.Unity;
 using UnityEngine;
-using UnityEngine.UI;
 using static SceneKit;
 
 public static class Level6Scene

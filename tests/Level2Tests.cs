@@ -46,7 +46,7 @@ public class Level2Tests
         var keys = new[] { "play fresh", "play ouch", "play t4Ok, much better", "play story1", "play levelFinish", "scene Map" };
         Assert.Equal(keys, output.Where(keys.Contains));
         Assert.Equal(2, PlayerPrefs.GetInt("MaxCompleteLevel"));
-        Assert.Empty(output.Where(l => l.StartsWith("error")));
+        Assert.DoesNotContain(output, l => l.StartsWith("error"));
     }
 
     [Fact]
@@ -80,7 +80,7 @@ public class Level2Tests
         Assert.Equal(new[] { 1, 2 }, stopped);
         Assert.Equal(1, ended);
         Assert.Null(GameObject.Find("/DialogPop(Clone)"));
-        Assert.Empty(output.Where(l => l.StartsWith("error")));
+        Assert.DoesNotContain(output, l => l.StartsWith("error"));
     }
 
     // A bench scene: /Canvas with a tool at (-6,0) dropped on /zone (3x2 at the origin).
@@ -97,6 +97,7 @@ public class Level2Tests
             tool = go.Add<T>(t => { t.collidersContainer = GameObject.Find("/zone").transform; set(t); });
         });
         Host.Exec("load " + scene);
+        Host.Exec("wait 0.1");
         return tool;
     }
 
@@ -124,7 +125,7 @@ public class Level2Tests
         for (int i = 0; i < bubbles.Count; i++)
             for (int j = i + 1; j < bubbles.Count; j++)
                 Assert.True(Vector2.Distance(bubbles[i].position, bubbles[j].position) > 0.3f);
-        Assert.Empty(output.Where(l => l.StartsWith("error")));
+        Assert.DoesNotContain(output, l => l.StartsWith("error"));
     }
 
     [Fact]
@@ -151,6 +152,6 @@ public class Level2Tests
         Assert.Empty(tool._bubble);
         Assert.Equal(1, completed);
         Assert.True(tool.toolFinished);
-        Assert.Empty(output.Where(l => l.StartsWith("error")));
+        Assert.DoesNotContain(output, l => l.StartsWith("error"));
     }
 }

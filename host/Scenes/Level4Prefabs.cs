@@ -38,15 +38,18 @@ public static class Level4Prefabs
             bot.Add<UGUIDrag>();
             var shine = popUp.Obj("shine").Img("stir_shine");
             shine.color = new Color(1, 1, 1, 0);
-            root.Add<stirContral>(s =>
+            var machine = popUp.Obj("machine");
+            machine.Box(2, 2);
+            var stir = root.Add<stirContral>(s =>
             {
                 s._instr2 = popUp.Obj("instr2").Off();
                 s._instr2.Img("instrument2");
-                s._panelAnimator = popUp.Obj("machine").Anim();
-                s._dragBot = bot.Add<CollisionTriggerTool>();
+                s._panelAnimator = machine.Anim();
+                s._dragBot = bot.Add<CollisionTriggerTool>(t => t.collidersContainer = machine.transform);
                 s._fingerTip = finger;
                 s._shine = shine;
             });
+            stir._dragBot.onHoverCollisionsEvt.AddPersistentListener(stir, "dragBotHover");
         });
         // Two glasses to tap (the second locked by GlassesMake), the zone they are put on, the water bottle to tap.
         Engine.Prefab("L4prefab/glassesMake", root =>

@@ -103,7 +103,12 @@ namespace UnityEngine
             if (v is Object o) { if (map.TryGetValue(o, out var m)) r = m; return true; }
             var t = v.GetType();
             if (t.IsValueType) return true;
-            if (v is Events.UnityEventBase) { r = Activator.CreateInstance(t); return true; }
+            if (v is Events.UnityEventBase ev)
+            {
+                var ne = (Events.UnityEventBase)Activator.CreateInstance(t);
+                foreach (var p in ev.persistent) ne.persistent.Add(new KeyValuePair<Object, string>(p.Key != null && map.TryGetValue(p.Key, out var c) ? c : p.Key, p.Value));
+                r = ne; return true;
+            }
             if (v is Array a)
             {
                 var na = Array.CreateInstance(t.GetElementType(), a.Length);

@@ -62,8 +62,7 @@ public class Level5Tests
     {
         var output = StartLevel();
         foreach (var line in Play()) Host.Exec(line);
-        System.IO.File.WriteAllLines("/tmp/l5err.txt", output);
-        Assert.Equal("", string.Join("|", output.Where(l => l.StartsWith("error"))));
+        Assert.DoesNotContain(output, l => l.StartsWith("error"));
         var seen = output.Where(l => l.StartsWith("scene") || l.StartsWith("play")).ToList();
         string[] order = { "scene Level5", "play 1", "play 6", "play fresh", "play Wow", "play You know what I want",
             "play I like this color", "play Will he like my new hair style", "play Yes! That's what I want", "play nice",

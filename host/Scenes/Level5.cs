@@ -1,6 +1,6 @@
 // Scene "Level5", make-up and dress (L6PageManager): the dialog model, the make-up model and tray, the bubble shower,
 // the dressing model and tray, the sticker tray and the story note. Each tool lies at its target's height, 4+ units left of it.
-using System;
+using System.Collections.Generic;
 using Spine.Unity;
 using UnityEngine;
 using UnityEngine.Events;
@@ -107,8 +107,8 @@ public static class Level5Scene
         {
             t.collidersContainer = skin;
             t.dragingParticle = particle;
-            t.TriggerPos = new System.Collections.Generic.List<Transform> { shower.transform };
-            t._bubble = new System.Collections.Generic.List<Transform>();
+            t.TriggerPos = new List<Transform> { shower.transform };
+            t._bubble = new List<Transform>();
         });
         remove.onDragBegin.AddListener(_ => scene.BubbleShowerDraged());
         remove.onComplete.AddListener(() => scene.OnBubbleRemoveComplete(remove));

@@ -25,14 +25,7 @@ public class Level1Tests
         "drag " + Tools + "tool5 /Content/bottle4", "wait 20",
     };
 
-    static List<string> StartLevel()
-    {
-        var output = TestKit.Start();
-        GameData.Instance.CurrentLevelId = 1;
-        Host.Exec("load Level1");
-        Host.Exec("wait 3");
-        return output;
-    }
+    static List<string> StartLevel() { return TestKit.StartLevel(1, 3); }
 
     static BaseTool Tool(string name) { return GameObject.Find("/Canvas").GetComponent<L1LabUI>().getTool(name); }
 

@@ -13,12 +13,7 @@ public class Level2Tests
     [Fact]
     public void SpaLevelPlaysFromItsSceneToTheMap()
     {
-        var output = TestKit.Start();
-        Host.Exec("wait 12");
-        GameData.Instance.completeLevel(1, 1);
-        GameData.Instance.CurrentLevelId = 2;
-        Host.Exec("load Level2");
-        Host.Exec("wait 2");
+        var output = TestKit.StartLevel(2, 2);
         Assert.Equal("Oh no! The volcano made a big mess of me!", Talk());
         Host.Exec("click /DialogPop(Clone)/pushOut");
         Host.Exec("wait 1.5");

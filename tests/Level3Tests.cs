@@ -8,16 +8,7 @@ public class Level3Tests
 {
     const string Game = "/Canvas/FindBooks/";
 
-    static List<string> StartLevel()
-    {
-        var output = TestKit.Start();
-        Host.Exec("wait 12");
-        GameData.Instance.completeLevel(2, 1);
-        GameData.Instance.CurrentLevelId = 3;
-        Host.Exec("load Level3");
-        Host.Exec("wait 4");
-        return output;
-    }
+    static List<string> StartLevel() { return TestKit.StartLevel(3, 4); }
 
     static void Find(int i) { Host.Exec($"drag {Game}book{i} {Game}shelf/place{i}"); }
 

@@ -30,15 +30,7 @@ public class Level4Tests
         "click " + Glasses + "Waterbot", "wait 120",
     };
 
-    static List<string> StartLevel()
-    {
-        var output = TestKit.Start();
-        GameData.Instance.completeLevel(3, 1);
-        GameData.Instance.CurrentLevelId = 4;
-        Host.Exec("load Level4");
-        Host.Exec("wait 0.5");
-        return output;
-    }
+    static List<string> StartLevel() { return TestKit.StartLevel(4, 0.5f); }
 
     static L4CompeteContent Scene => GameObject.Find("/Content").GetComponent<L4CompeteContent>();
 

@@ -40,13 +40,8 @@ public class Level5Tests
 
     static List<string> StartLevel()
     {
-        var output = TestKit.Start();
-        GameData.Instance.completeLevel(4, 1);
-        GameData.Instance.CurrentLevelId = 5;
         DressData.Instance.initData(false);
-        Host.Exec("load Level5");
-        Host.Exec("wait 1");
-        return output;
+        return TestKit.StartLevel(5, 1);
     }
 
     static L6MakeDressScene Scene() { return GameObject.Find("/GameContent/scene").GetComponent<L6MakeDressScene>(); }

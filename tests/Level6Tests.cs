@@ -9,14 +9,7 @@ public class Level6Tests
 {
     const string Mix = "/BottleMix(Clone)/PopUp/", Second = "/Canvas/SecondTools/", Table = "/Content/table/";
 
-    static List<string> StartLevel()
-    {
-        var output = TestKit.Start();
-        GameData.Instance.completeLevel(5, 1);
-        GameData.Instance.CurrentLevelId = 6;
-        Host.Exec("load Level6");
-        return output;
-    }
+    static List<string> StartLevel() { return TestKit.StartLevel(6); }
 
     static void Run(params string[] lines) { foreach (var l in lines) Host.Exec(l); }
 

@@ -20,4 +20,16 @@ public static class TestKit
         Host.Start(dir ?? NewDir());
         return lines;
     }
+
+    // Starts the host, waits for Home, then loads level id with the level before it completed.
+    public static List<string> StartLevel(int id, float settle = 0)
+    {
+        var output = Start();
+        Host.Exec("wait 12");
+        if (id > 1) GameData.Instance.completeLevel(id - 1, 1);
+        GameData.Instance.CurrentLevelId = id;
+        Host.Exec("load Level" + id);
+        Host.Exec("wait " + settle);
+        return output;
+    }
 }

@@ -88,6 +88,7 @@ public class Level1Tests
         Host.Exec("wait 1");
         Assert.Equal(new[] { true }, results);
         Assert.Null(GameObject.Find("/VolcanoPop(Clone)"));
+        Assert.Equal(0, GameObject.Find("/Indicators").transform.childCount);     // each stopped drag ended for its piece
         Assert.DoesNotContain(output, l => l.StartsWith("error"));
     }
 }

@@ -28,7 +28,10 @@ public class Level2Tests
         Host.Exec("rub /Canvas/ToolsPlate/tool1_1 /Scene/Em/faceBobble/rinseZone 6");
         Host.Exec("wait 2");
         Assert.Equal(0, GameObject.Find("/Scene/Em/faceBobble/bubbleZone").transform.childCount);
-        foreach (var (tool, dirt) in new[] { ("tool2", "redDirt"), ("tool3", "debris"), ("tool4", "hair"), ("tool5", "paint") })
+        Host.Exec("rub /Canvas/ToolsPlate/tool2 /Scene/Em/redDirt 2");   // held on past the drag being switched off
+        Host.Exec("wait 1");
+        Assert.Equal(1f, GameObject.Find("/Scene").transform.localScale.x);
+        foreach (var (tool, dirt) in new[] { ("tool3", "debris"), ("tool4", "hair"), ("tool5", "paint") })
         {
             Host.Exec($"drag /Canvas/ToolsPlate/{tool} /Scene/Em/{dirt}");
             Host.Exec("wait 1");

@@ -15,6 +15,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
     private Vector3 m_startPos;                     // local position where the drag began
     private Vector3 m_offset;
     private bool m_dragging;
+    private bool m_began;                           // a drag began whose end its tool has not been told yet
     private bool m_hovering;
     private bool m_backing;
 
@@ -51,6 +52,7 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
             return;
         }
         m_dragging = true;
+        m_began = true;
         m_startPos = dragTarget.localPosition;
         m_offset = dragTarget.position - (Vector3)eventData.position;
         if (tool != null)
@@ -79,18 +81,16 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
 
     public void OnEndDrag(PointerEventData eventData)
     {
-        if (!m_dragging)
+        if (!m_began)
         {
             return;
         }
+        bool stopped = !m_dragging || !canDrag();   // stopped half-way: it ends for the tool, and moves no more
         m_dragging = false;
-        if (!canDrag())
+        endForTool(eventData);
+        if (stopped)
         {
             return;
-        }
-        if (tool != null)
-        {
-            tool.DragEnd(this, eventData);
         }
         if (m_hovering)
         {
@@ -99,6 +99,24 @@ public class UGUIDrag : MonoBehaviour, IBeginDragHandler, IDragHandler, IEndDrag
         if (canDrag())
         {
             BackPosition();
+        }
+    }
+
+    // Switched off while held, it hears no release (as in Unity): the drag ends for its tool now.
+    void OnDisable()
+    {
+        if (m_began)
+        {
+            endForTool(null);
+        }
+    }
+
+    void endForTool(PointerEventData eventData)
+    {
+        m_began = false;
+        if (tool != null)
+        {
+            tool.DragEnd(this, eventData);
         }
     }
 

@@ -40,6 +40,9 @@ public static class Host
             case "rub" when a.Length == 4 && Num(a[3], out s):
                 if ((go = Get(a[1], true)) != null && (to = Get(a[2], false)) != null) Drag(go, to.transform.position, s);
                 return;
+            case "load" when a.Length == 2 && !(a[1] == "Story" || a[1] == "Map" || a[1] == "Home"):
+                Say("not from Home: " + a[1] + " (a level is entered by its pin on the Map)");
+                return;
             case "load" when a.Length == 2:
                 try { SceneManager.LoadScene(a[1]); } catch (Exception ex) { Engine.Report(ex); }
                 return;

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using static SceneKit;
@@ -94,7 +95,7 @@ public class Level2Tests
             go.Add<UGUIDrag>();
             tool = go.Add<T>(t => { t.collidersContainer = GameObject.Find("/zone").transform; set(t); });
         });
-        Host.Exec("load " + scene);
+        SceneManager.LoadScene(scene);
         Host.Exec("wait 0.1");
         return tool;
     }

@@ -9,11 +9,10 @@ public class StoreAndButtonsTests
 {
     const string Btns = "/Canvas/LevelPublicUIBtn/", Store = "/MiniStore(Clone)/PopUp/", Drops = "/Canvas/ToolsPlate2nd/";
 
-    static List<string> Start(string dir, string scene, int level = 0)
+    static List<string> Start(string dir, string scene)
     {
         var output = TestKit.Start(dir);
         Host.Exec("wait 12");
-        GameData.Instance.CurrentLevelId = level;
         Host.Exec("load " + scene);
         Host.Exec("wait 3");
         return output;
@@ -43,7 +42,7 @@ public class StoreAndButtonsTests
     [Fact]
     public void HomeAsksNoKeepsTheLevelYesGoesToTheMapCameraOpensTheAlbum()
     {
-        var output = Start(TestKit.NewDir(), "Level1", 1);
+        var output = TestKit.StartLevel(1, 3);
         Host.Exec("wait 15");
         Assert.Equal(Vector3.one, GameObject.Find(Btns + "BtnHome").transform.localScale);
         Host.Exec("click " + Btns + "BtnHome");
@@ -70,7 +69,7 @@ public class StoreAndButtonsTests
     public void LockedItemStaysLockedUnpaidUnlocksPaidKeepsItAndAFullUnlockReachesThePages()
     {
         var dir = TestKit.NewDir();
-        var output = Start(dir, "Level4");
+        var output = TestKit.StartLevel(4, 3, dir);
         Assert.True(Drop("color2").isToolLocked);
         Host.Exec("click " + Drops + "color2");
         Host.Exec("wait 0.2");
@@ -86,7 +85,7 @@ public class StoreAndButtonsTests
         Assert.Null(GameObject.Find(Drops + "color2/lock"));
         Assert.True(Shown("/Content/particles_dress1(Clone)"));
 
-        output = Start(dir, "Level4");
+        output = TestKit.StartLevel(4, 3, dir);
         Assert.Null(Drop("color2").GetComponent<LockIcon>());
         Assert.True(Drop("color2").IsToolEnable() && Drop("color4").isToolLocked);
         var probe = new GameObject("probe").AddComponent<UnlockProbe>();

@@ -37,6 +37,8 @@ public class StoryMapTests
     {
         var output = StartOn("Map");
         Host.Exec("wait 1");
+        Host.Exec("load Level3");                   // nor does the host's load pass the lock
+        Assert.Equal("not from Home: Level3 (a level is entered by its pin on the Map)", output.Last());
         Host.Exec("click /Canvas/level3");
         Host.Exec("wait 8");
         Assert.Contains("play button36", output);

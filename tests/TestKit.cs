@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 
 public static class TestKit
 {
@@ -21,14 +22,14 @@ public static class TestKit
         return lines;
     }
 
-    // Starts the host, waits for Home, then loads level id with the level before it completed.
-    public static List<string> StartLevel(int id, float settle = 0)
+    // Starts the host, waits for Home, then enters level id as its Map pin does, with the level before it completed.
+    public static List<string> StartLevel(int id, float settle = 0, string dir = null)
     {
-        var output = Start();
+        var output = Start(dir);
         Host.Exec("wait 12");
         if (id > 1) GameData.Instance.completeLevel(id - 1, 1);
         GameData.Instance.CurrentLevelId = id;
-        Host.Exec("load Level" + id);
+        SceneManager.LoadScene("Level" + id);
         Host.Exec("wait " + settle);
         return output;
     }

@@ -116,6 +116,10 @@ public class StoreAndButtonsTests
         var dir = TestKit.NewDir();
         var output = Start(dir, "Map");
         Assert.False(Shown("/RateUs(Clone)"));
+        GameData.Instance.completeLevel(1, 1);
+        Host.Exec("load Map");
+        Host.Exec("wait 1");
+        Assert.False(Shown("/RateUs(Clone)"));      // not after the first level alone
         GameData.Instance.completeLevel(2, 1);
         Host.Exec("load Map");
         Host.Exec("wait 1");
@@ -154,22 +158,5 @@ public class StoreAndButtonsTests
         u.recordPurchase(UnlockManager.FullProductId);
         Assert.False(u.Islocked(t, "level5_anything", Kind.DECORATION));
         Assert.True(u.isFullUnlocked && u.isAdsUnlocked);
-    }
-
-    [Fact]
-    public void RateUsComesOnceAfterTheSecondLevelEvenAcrossRestarts()
-    {
-        var dir = TestKit.NewDir();
-        TestKit.Start(dir);
-        Host.Exec("wait 12");
-        var g = GameData.Instance;
-        Assert.False(g.checkShowRateUs());
-        g.completeLevel(1, 1);
-        Assert.False(g.checkShowRateUs());
-        g.completeLevel(2, 1);
-        Assert.True(g.checkShowRateUs());
-        Assert.False(g.checkShowRateUs());
-        TestKit.Start(dir);
-        Assert.False(GameData.Instance.checkShowRateUs());
     }
 }

@@ -8,7 +8,7 @@ using DG.Tweening.Core;
 namespace DG.Tweening
 {
     public delegate void TweenCallback();
-    public enum Ease { Linear, OutQuad, InCirc, OutBack }
+    public enum Ease { OutQuad, InCirc, OutBack }
     public enum LoopType { Restart, Yoyo }
 
     public abstract class Tween
@@ -89,7 +89,6 @@ namespace DG.Tweening
         {
             switch (ease)
             {
-                case Ease.Linear: return t;
                 case Ease.InCirc: return 1 - (float)Math.Sqrt(1 - t * t);
                 case Ease.OutBack: t -= 1; return t * t * (2.70158f * t + 1.70158f) + 1;
                 default: return t * (2 - t);

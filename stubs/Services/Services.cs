@@ -1,6 +1,5 @@
-// Stand-in for the native ads / billing / analytics / network bridge (PluginManager, EventHelper): records what it is sent.
+// Stand-in for the native ads / billing / analytics / network bridge (PluginManager, EventHelper): ads and analytics do nothing.
 using System;
-using System.Collections.Generic;
 using UnityEngine;
 
 public class PluginManager
@@ -36,13 +35,10 @@ public class PluginManager
 
 public class AnalyticsPlugin
 {
-    public readonly List<KeyValuePair<string, string>> UserProperties = new List<KeyValuePair<string, string>>();
-    public void SetUserProperty(string key, string value) => UserProperties.Add(new KeyValuePair<string, string>(key, value));
+    public void SetUserProperty(string key, string value) { }
 }
 
 public static class EventHelper
 {
-    public static readonly List<KeyValuePair<string, bool>> ScreenEvents = new List<KeyValuePair<string, bool>>();
-    // the flag's meaning is not revealed by the callers: recorded as given
-    public static void sendScreenEvent(string screenName, bool flag) => ScreenEvents.Add(new KeyValuePair<string, bool>(screenName, flag));
+    public static void sendScreenEvent(string screenName, bool flag) { }
 }

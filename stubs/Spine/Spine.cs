@@ -181,7 +181,6 @@ namespace Spine.Unity
     {
         [SerializeField] string _animationName;
         public bool loop;
-        public float timeScale = 1;
         Skeleton sk;
         Spine.AnimationState st;
 
@@ -203,20 +202,17 @@ namespace Spine.Unity
             return s;
         }
 
-        void Update() => state.Update(Time.deltaTime * timeScale);
+        void Update() => state.Update(Time.deltaTime);
     }
 
     public class SkeletonGraphic : MaskableGraphic
     {
-        public string startingAnimation;
-        public bool startingLoop;
-        public float timeScale = 1;
         Skeleton sk;
         Spine.AnimationState st;
 
         public Skeleton Skeleton => sk ??= new Skeleton();
-        public Spine.AnimationState AnimationState => st ??= SkeletonAnimation.NewState(startingAnimation, startingLoop);
+        public Spine.AnimationState AnimationState => st ??= new Spine.AnimationState();
 
-        void Update() => AnimationState.Update(Time.deltaTime * timeScale);
+        void Update() => AnimationState.Update(Time.deltaTime);
     }
 }

@@ -33,7 +33,7 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute;
+        public bool loop;
         public float volume = 1f;
         AudioClip cur;
         bool playing;

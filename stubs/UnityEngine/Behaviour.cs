@@ -32,7 +32,6 @@ namespace UnityEngine
         }
 
         public void StopCoroutine(Coroutine routine) { if (routine != null) routine.done = true; }
-        public void StopCoroutine(IEnumerator routine) { foreach (var c in Engine.coroutines) if (c.mb == this && c.it == routine) c.done = true; }
         public void StopAllCoroutines() { foreach (var c in Engine.coroutines) if (c.mb == this) c.done = true; }
 
         public static void print(object message) { Debug.Log(message); }

@@ -26,7 +26,6 @@ namespace UnityEngine
         static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
         internal static double clock;
         internal static int hold, prefabBuild;
-        internal static string activeScene = "";
         static bool inStep;
 
         public static void RegisterScene(string name, Action build) { scenes[name] = build; }
@@ -95,7 +94,7 @@ namespace UnityEngine
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); audio.Clear(); doomed.Clear(); loads.Clear();
             scenes.Clear(); assets.Clear(); Resources.cache.Clear();
             clock = 0; Time.deltaTime = 0; Time.frameCount = 0; Frame = null; hold = 0; prefabBuild = 0;
-            activeScene = ""; AudioListener.volume = 1; Random.InitState(0); PlayerPrefs.Reload();
+            AudioListener.volume = 1; Random.InitState(0); PlayerPrefs.Reload();
         }
 
         public static void Report(Exception ex)
@@ -263,7 +262,6 @@ namespace UnityEngine
         static void LoadNow(string name)
         {
             foreach (var r in Roots) if (!r.keep) DestroyNow(r);
-            activeScene = name;
             hold++;
             try { scenes[name](); }
             finally { hold--; }
@@ -282,9 +280,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Engine.Output("log " + (message ?? "Null")); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
-        public static void LogWarning(object message) { Log(message); }
-        public static void LogError(object message) { Log(message); }
         public static void LogException(Exception exception) { Engine.Report(exception); }
     }
 

@@ -16,8 +16,8 @@ namespace UnityEngine.EventSystems
     public class PointerEventData : BaseEventData
     {
         public PointerEventData(EventSystem eventSystem = null) : base(eventSystem) { }
-        public Vector2 position, delta, pressPosition;
-        public GameObject pointerDrag, pointerPress, pointerEnter;
+        public Vector2 position;
+        public GameObject pointerDrag, pointerPress;
         public bool dragging;
     }
 

@@ -15,7 +15,6 @@ namespace UnityEngine.Events
     {
         internal readonly List<Delegate> calls = new List<Delegate>();
         internal readonly List<KeyValuePair<Object, string>> persistent = new List<KeyValuePair<Object, string>>();
-        public void RemoveAllListeners() { calls.Clear(); }
 
         // Host-facing: the inspector's wiring, a method called by name; Instantiate keeps it, pointed at the clone.
         public void AddPersistentListener(Object target, string method) { persistent.Add(new KeyValuePair<Object, string>(target, method)); }

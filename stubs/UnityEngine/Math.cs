@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine (headless): vectors, Color, Quaternion (stored angles), Mathf, Random, Rect, Bounds.
+// Stand-in for UnityEngine (headless): vectors, Color, Mathf, Random, Rect, Bounds.
 using System;
 using System.Globalization;
 
@@ -69,17 +69,6 @@ namespace UnityEngine
         public override string ToString() => string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
-    // Rotation is kept as the Euler angles it was given (the engine does no rotation math).
-    public struct Quaternion
-    {
-        readonly Vector3 e;
-        Quaternion(Vector3 euler) { e = euler; }
-        public static Quaternion identity => new Quaternion(Vector3.zero);
-        public static Quaternion Euler(float x, float y, float z) => new Quaternion(new Vector3(x, y, z));
-        public static Quaternion Euler(Vector3 euler) => new Quaternion(euler);
-        public Vector3 eulerAngles => e;
-    }
-
     public static class Mathf
     {
         public const float PI = (float)Math.PI;
@@ -116,8 +105,6 @@ namespace UnityEngine
         public Vector3 max => center + extents;
         public bool Contains(Vector3 p) =>
             p.x >= min.x && p.x <= max.x && p.y >= min.y && p.y <= max.y && p.z >= min.z && p.z <= max.z;
-        public bool Intersects(Bounds o) =>
-            min.x <= o.max.x && max.x >= o.min.x && min.y <= o.max.y && max.y >= o.min.y && min.z <= o.max.z && max.z >= o.min.z;
         public override string ToString() => "Center: " + center + ", Extents: " + extents;
     }
 }

@@ -27,11 +27,9 @@ namespace UnityEngine
 
         internal virtual Object Copy() { var o = (Object)MemberwiseClone(); o.destroyed = false; return o; }
 
-        public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false, null, default);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false, null, default);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Clone(original, parent, worldPositionStays, null, default);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Clone(original, null, false, position, rotation);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => Clone(original, parent, false, position, rotation);
+        public static T Instantiate<T>(T original) where T : Object => Clone(original, null, false);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Clone(original, parent, false);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Clone(original, parent, worldPositionStays);
 
         public static void Destroy(Object obj, float t = 0f) { Engine.Destroy(obj, t); }
         public static void DestroyImmediate(Object obj, bool allowDestroyingAssets = false) { Engine.DestroyNow(obj); } // the flag is accepted
@@ -43,7 +41,7 @@ namespace UnityEngine
             t.gameObject.keep = true;
         }
 
-        static T Clone<T>(T original, Transform parent, bool stays, Vector3? pos, Quaternion rot) where T : Object
+        static T Clone<T>(T original, Transform parent, bool stays) where T : Object
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var src = original as GameObject ?? (original as Component)?.gameObject;
@@ -57,9 +55,8 @@ namespace UnityEngine
                 root.name = src.name + "(Clone)";
                 foreach (var kv in map) if (kv.Key is Component c) CopyFields(c, kv.Value, map);
                 Transform t = root.transform, st = src.transform;
-                if (parent == null || stays || pos != null) { t.lp = st.position; t.ls = st.lossyScale; t.le = st.eulerAngles; }
+                if (parent == null || stays) { t.lp = st.position; t.ls = st.lossyScale; }
                 if (parent != null) t.SetParent(parent, stays);
-                if (pos != null) { t.position = pos.Value; t.rotation = rot; }
             }
             finally { Engine.hold--; }
             if (Engine.hold == 0) Engine.Sync(root);
@@ -85,7 +82,7 @@ namespace UnityEngine
 
         static void CopyFields(object src, object dst, Dictionary<Object, Object> map)
         {
-            if (src is Transform st) { var dt = (Transform)dst; dt.lp = st.lp; dt.ls = st.ls; dt.le = st.le; }
+            if (src is Transform st) { var dt = (Transform)dst; dt.lp = st.lp; dt.ls = st.ls; }
             if (src is Behaviour sb) ((Behaviour)dst).en = sb.en;
             for (var t = src.GetType(); t != null && t != typeof(Object) && t != typeof(object); t = t.BaseType)
                 foreach (var f in t.GetFields(Fields))
@@ -259,19 +256,19 @@ namespace UnityEngine
     {
         internal Transform p;
         internal readonly List<Transform> kids = new List<Transform>();
-        internal Vector3 lp, ls = Vector3.one, le;
+        internal Vector3 lp, ls = Vector3.one;
 
         public Transform parent { get => p; set => SetParent(value); }
         public void SetParent(Transform parent, bool worldPositionStays = true)
         {
             if (ReferenceEquals(parent, p)) return;
-            Vector3 wp = position, ws = lossyScale, we = eulerAngles;
+            Vector3 wp = position, ws = lossyScale;
             p?.kids.Remove(this);
             p = parent;
             parent?.kids.Add(this);
             if (worldPositionStays)
             {
-                position = wp; eulerAngles = we;
+                position = wp;
                 ls = p == null ? ws : Div(ws, p.lossyScale);
             }
             Engine.Sync(gameObject);
@@ -282,16 +279,12 @@ namespace UnityEngine
 
         public Vector3 localPosition { get => lp; set => lp = value; }
         public Vector3 localScale { get => ls; set => ls = value; }
-        public Vector3 localEulerAngles { get => le; set => le = value; }
-        public Quaternion localRotation { get => Quaternion.Euler(le); set => le = value.eulerAngles; }
         public Vector3 position
         {
             get => p == null ? lp : p.position + Vector3.Scale(p.lossyScale, lp);
             set => lp = p == null ? value : Div(value - p.position, p.lossyScale);
         }
         public Vector3 lossyScale => p == null ? ls : Vector3.Scale(p.lossyScale, ls);
-        public Vector3 eulerAngles { get => p == null ? le : p.eulerAngles + le; set => le = p == null ? value : value - p.eulerAngles; }
-        public Quaternion rotation { get => Quaternion.Euler(eulerAngles); set => eulerAngles = value.eulerAngles; }
 
         public bool IsChildOf(Transform parent)
         {
@@ -318,7 +311,7 @@ namespace UnityEngine
 
         internal Transform Become(Transform t)
         {
-            t.lp = lp; t.ls = ls; t.le = le; t.p = p; t.go = go;
+            t.lp = lp; t.ls = ls; t.p = p; t.go = go;
             if (p != null) p.kids[p.kids.IndexOf(this)] = t;
             t.kids.AddRange(kids);
             foreach (var k in kids) k.p = t;
@@ -332,6 +325,5 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchoredPosition { get => lp; set => lp = new Vector3(value.x, value.y, lp.z); }
     }
 }

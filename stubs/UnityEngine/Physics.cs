@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine 2D physics (headless): box and circle colliders with bounds, Physics2D point queries.
+// Stand-in for UnityEngine 2D physics (headless): box colliders with bounds, Physics2D point queries.
 using System.Linq;
 
 namespace UnityEngine
@@ -27,12 +27,6 @@ namespace UnityEngine
     {
         public Vector2 size = new Vector2(1, 1);
         protected override Vector2 Size => size;
-    }
-
-    public class CircleCollider2D : Collider2D
-    {
-        public float radius = 0.5f;
-        protected override Vector2 Size => new Vector2(radius * 2, radius * 2);
     }
 
     public static class Physics2D

@@ -54,13 +54,11 @@ namespace UnityEngine
         internal override Object Copy() { var m = (Material)base.Copy(); m.props = new Dictionary<string, object>(props); return m; }
 
         public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-        public Color color { get => Get("_Color", Color.white); set => SetColor("_Color", value); }
 
         T Get<T>(string n, T def) => props.TryGetValue(n, out var v) && v is T t ? t : def;
         public void SetInt(string name, int value) { props[name] = (float)value; }
         public int GetInt(string name) => (int)Get(name, 0f);
         public void SetFloat(string name, float value) { props[name] = value; }
-        public void SetColor(string name, Color value) { props[name] = value; }
         public void SetTexture(string name, Texture value) { props[name] = value; }
         public Texture GetTexture(string name) => Get<Texture>(name, null);
     }
@@ -68,7 +66,6 @@ namespace UnityEngine
     public class Renderer : Component
     {
         public bool enabled = true;
-        public int sortingOrder;
         [SerializeField] Material shared;
         bool instanced;
         public Material sharedMaterial
@@ -87,12 +84,10 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
     }
 
     public class Camera : Behaviour
     {
-        public float orthographicSize = 5f;
         public static Camera main
         {
             get
@@ -102,8 +97,6 @@ namespace UnityEngine
                 return null;
             }
         }
-        public Vector3 WorldToScreenPoint(Vector3 position) => position;
-        public Vector3 ScreenToWorldPoint(Vector3 position) => position;
     }
 
     public class Animator : Behaviour

@@ -89,15 +89,10 @@ namespace UnityEngine
         public static IEnumerable<KeyValuePair<string, string>> Entries => D.ToList();
 
         public static bool HasKey(string key) => D.ContainsKey(key);
-        public static string GetString(string key, string defaultValue = "") => D.TryGetValue(key, out var v) ? v : defaultValue;
         public static int GetInt(string key, int defaultValue = 0) => D.TryGetValue(key, out var v) && int.TryParse(v, out var i) ? i : defaultValue;
-        public static float GetFloat(string key, float defaultValue = 0f) =>
-            D.TryGetValue(key, out var v) && float.TryParse(v, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var f) ? f : defaultValue;
         public static void SetString(string key, string value) { D[key] = value ?? ""; Save(); }
         public static void SetInt(string key, int value) { SetString(key, value.ToString(System.Globalization.CultureInfo.InvariantCulture)); }
         public static void SetFloat(string key, float value) { SetString(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-        public static void DeleteKey(string key) { D.Remove(key); Save(); }
-        public static void DeleteAll() { D.Clear(); Save(); }
         public static void Save()
         {
             Directory.CreateDirectory(Application.persistentDataPath);
@@ -144,15 +139,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-    public struct Scene
-    {
-        public string name { get; internal set; }
-    }
-
     public static class SceneManager
     {
         public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName, false); }
         public static AsyncOperation LoadSceneAsync(string sceneName) => Engine.LoadScene(sceneName, true);
-        public static Scene GetActiveScene() => new Scene { name = Engine.activeScene };
     }
 }

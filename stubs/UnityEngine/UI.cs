@@ -6,15 +6,12 @@ namespace UnityEngine
     [RequireComponent(typeof(RectTransform))]
     public sealed class Canvas : Behaviour
     {
-        public int sortingOrder;
-        public bool overrideSorting;
         public Camera worldCamera;
     }
 
     public sealed class CanvasGroup : Behaviour
     {
         public float alpha = 1f;
-        public bool interactable = true, blocksRaycasts = true;
     }
 }
 
@@ -24,7 +21,6 @@ namespace UnityEngine.UI
     public abstract class Graphic : UIBehaviour
     {
         public Color color = Color.white;
-        public bool raycastTarget = true;
         [SerializeField] Material m_Material;
         public Material material { get => m_Material ?? (m_Material = new Material(Shader.Find("UI/Default"))); set => m_Material = value; }
     }
@@ -34,13 +30,10 @@ namespace UnityEngine.UI
     public class Image : MaskableGraphic
     {
         public Sprite sprite;
-        public float fillAmount = 1f;
-        public void SetNativeSize() { if (sprite != null) ((RectTransform)transform).sizeDelta = new Vector2(sprite.rect.width, sprite.rect.height); }
     }
 
     public class Text : MaskableGraphic
     {
         public string text = "";
-        public int fontSize = 14;
     }
 }

@@ -23,20 +23,10 @@ public class AudioManager : MonoBehaviour
 
     AudioSource _bgSource;
     Dictionary<string, AudioSource> _sources = new Dictionary<string, AudioSource>();
-    Dictionary<string, AudioClip> _cache = new Dictionary<string, AudioClip>();
 
-    // cache: keep the clip loaded from path for the next play.
-    AudioClip loadClip(string path, bool cache)
+    AudioClip loadClip(string path)
     {
-        AudioClip clip;
-        if (string.IsNullOrEmpty(path))
-            return null;
-        if (_cache.TryGetValue(path, out clip) && clip != null)
-            return clip;
-        clip = Resources.Load<AudioClip>(path);
-        if (cache && clip != null)
-            _cache[path] = clip;
-        return clip;
+        return string.IsNullOrEmpty(path) ? null : Resources.Load<AudioClip>(path);
     }
 
     public void PlayBgMusic(AudioClip clip, bool loop = true)
@@ -54,9 +44,10 @@ public class AudioManager : MonoBehaviour
         _bgSource.Play();
     }
 
-    public void PlayBgMusic(string path, bool loop = true, bool cache = false)
+    // flag, the last bool of the path overloads: callers pass true; nothing reveals its use, so it is accepted only.
+    public void PlayBgMusic(string path, bool loop = true, bool flag = false)
     {
-        PlayBgMusic(loadClip(path, cache), loop);
+        PlayBgMusic(loadClip(path), loop);
     }
 
     public void StopBgMusic()
@@ -65,9 +56,9 @@ public class AudioManager : MonoBehaviour
             _bgSource.Stop();
     }
 
-    public void PlaySoundEffect(string path, float volume = 1, float delay = 0, bool cache = false)
+    public void PlaySoundEffect(string path, float volume = 1, float delay = 0, bool flag = false)
     {
-        play(loadClip(path, cache), volume, false, delay, 0);
+        play(loadClip(path), volume, false, delay, 0);
     }
 
     public void PlaySoundEffect(AudioClip clip, float volume = 1, float delay = 0, float fadeTime = 0)
@@ -81,9 +72,9 @@ public class AudioManager : MonoBehaviour
         return play(clip, volume, loop, 0, 0);
     }
 
-    public string PlayMusic(string path, float volume = 1, bool loop = false, bool option = false, bool cache = false)
+    public string PlayMusic(string path, float volume = 1, bool loop = false, bool option = false, bool flag = false)
     {
-        return play(loadClip(path, cache), volume, loop, 0, 0);
+        return play(loadClip(path), volume, loop, 0, 0);
     }
 
     public void StopMusicByGUID(string guid)

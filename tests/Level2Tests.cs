@@ -26,7 +26,8 @@ public class Level2Tests
         Host.Exec("rub /Canvas/ToolsPlate/tool1 /Scene/Em/faceBobble/bubbleZone 6");
         Assert.Equal(10, GameObject.Find("/Scene/Em/faceBobble/bubbleZone").transform.childCount);
         Host.Exec("wait 2");
-        Host.Exec("rub /Canvas/ToolsPlate/tool1_1 /Scene/Em/faceBobble/rinseZone 6");
+        for (int i = 0; i < 40 && GameObject.Find("/Scene/Em/faceBobble/bubbleZone/bubble(Clone)") != null; i++)
+            Host.Exec("rub /Canvas/ToolsPlate/tool1_1 /Scene/Em/faceBobble/bubbleZone/bubble(Clone) 3");   // over each bubble in turn
         Host.Exec("wait 2");
         Assert.Equal(0, GameObject.Find("/Scene/Em/faceBobble/bubbleZone").transform.childCount);
         Host.Exec("rub /Canvas/ToolsPlate/tool2 /Scene/Em/redDirt 2");   // held on past the drag being switched off
@@ -105,25 +106,32 @@ public class Level2Tests
     {
         var output = TestKit.Start();
         Host.Exec("wait 12");
-        int added = 0, completed = 0;
+        int completed = 0;
+        var drops = new List<Vector3>();
         var tool = Bench<BubbleTool>("BubbleBench", t =>
         {
             t.bubblePrefabs = new[] { Resources.Load<GameObject>("L2/bubble").transform };
             t.maxCount = 6;
             t.minDistance = 0.3f;
         });
-        tool.onCountChange.AddListener(() => added++);
+        tool.onCountChange.AddListener(() => drops.Add(tool.transform.position));
         tool.onComplete.AddListener(() => completed++);
         Host.Exec("rub /Canvas/tool /zone 8");
         var bubbles = tool.bubbles;
         Assert.Equal(6, bubbles.Count);
-        Assert.Equal(6, added);
+        Assert.Equal(6, drops.Count);
         Assert.Equal(1, completed);
         Assert.True(tool.toolFinished);
         Assert.False(GameObject.Find("/zone").GetComponent<Collider2D>().enabled);
         for (int i = 0; i < bubbles.Count; i++)
-            for (int j = i + 1; j < bubbles.Count; j++)
-                Assert.True(Vector2.Distance(bubbles[i].position, bubbles[j].position) > 0.3f);
+        {
+            // set off its drop point by 0.3 to 0.7 each way, a step nearer than the last; dropped off the bubbles before it
+            Assert.InRange(System.Math.Abs(bubbles[i].position.x - drops[i].x), 0.3f, 0.7f);
+            Assert.InRange(System.Math.Abs(bubbles[i].position.y - drops[i].y), 0.3f, 0.7f);
+            Assert.Equal(-0.001f * i, bubbles[i].localPosition.z - bubbles[0].localPosition.z, 4);
+            for (int j = 0; j < i; j++)
+                Assert.True(Vector2.Distance(bubbles[j].position, drops[i]) > 0.3f);
+        }
         Assert.DoesNotContain(output, l => l.StartsWith("error"));
     }
 

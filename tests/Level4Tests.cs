@@ -27,7 +27,7 @@ public class Level4Tests
         "click " + Pops + "stirMachine(Clone)/PopUp/Switch", "wait 9",
         "drag " + Tools + "tool5 /Content/glassZone", "wait 2",
         "click " + Glasses + "ChoosePanel/glass1", "wait 1",
-        "click " + Glasses + "Waterbot", "wait 120",
+        "click " + Glasses + "Waterbot", "wait 0.5", "click " + Glasses + "Waterbot", "wait 120",   // a second tap while it pours
     };
 
     static List<string> StartLevel() { return TestKit.StartLevel(4, 0.5f); }
@@ -47,6 +47,7 @@ public class Level4Tests
             "play t4Wow! Sparkling!", "play lv.4frankLookForTrouble (2)", "play 1", "play 10", "play story1", "play levelFinish", "scene Map" };
         int at = 0;
         foreach (var s in order) Assert.True((at = seen.IndexOf(s, at)) >= 0, s);
+        Assert.Single(output, "scene Map");   // the glasses finish once, however often the bottle is tapped
         Assert.Equal(4, PlayerPrefs.GetInt("MaxCompleteLevel"));
         Assert.Equal(0, PlayerPrefs.GetInt("ToCompleteId"));
     }

@@ -14,10 +14,13 @@ public class Level5Tests
     {
         string[] make = { "wait 30", "drag /Canvas/ToolsPlate/tool1 " + Make + "teeth", "wait 1",
             "drag /Canvas/ToolsPlate/tool2 " + Make + "eyeLiner", "wait 1",
-            "rub /Canvas/ToolsPlate/tool3 " + Make + "face 3", "wait 2",
-            "rub /Canvas/showerArea/bubbleShowerPath/toolBubbleShower " + Make + "skin 4", "wait 2",
-            "drag /Canvas/ToolsPlate/tool4 " + Make + "eyeLash", "wait 1" };
+            "rub /Canvas/ToolsPlate/tool3 " + Make + "face 3", "wait 2" };
         foreach (var line in make) yield return line;
+        for (int i = 0; i < 40 && GameObject.Find(Make + "face/L5Bubble(Clone)") != null; i++)   // the shower over each bubble in turn
+            yield return "rub /Canvas/showerArea/bubbleShowerPath/toolBubbleShower " + Make + "face/L5Bubble(Clone) 2";
+        yield return "wait 2";
+        yield return "drag /Canvas/ToolsPlate/tool4 " + Make + "eyeLash";
+        yield return "wait 1";
         string[][] picks = { new[] { "tool5", Make + "eyeShadow", "EyeShadows" }, new[] { "tool6", Make + "lips", "Lipgross" },
             new[] { "dressTool1", Dress + "hair", "Hair" }, new[] { "dressTool2", Dress + "top", "Tops" },
             new[] { "dressTool3", Dress + "bottom", "Bottom" }, new[] { "dressTool4", Dress + "shoes", "Shoes" },

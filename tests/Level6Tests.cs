@@ -40,13 +40,19 @@ public class Level6Tests
         Sticker("tool1", "tabHoverBox/place1", "Rolls");
         Sticker("tool1", "tabHoverBox/place2", "Rolls");
         Assert.True(GameObject.Find(Table + "cone2/roll").activeSelf);
+        var last = new List<int>();   // each ice cream takes the colour of the last bottle poured for it
         foreach (var place in new[] { "place1", "place2" })
         {
             Run("drag /Canvas/ToolsPlate/tool2 " + Table + "tabHoverBox/" + place, "wait 1");
-            DragBottles(Targets(), 5);
+            var bottles = Targets().OrderByDescending(b => last.Contains(b)).ToArray();
+            DragBottles(bottles, 5);
+            last.Add(bottles[2]);
             Run("wait 20");
             Assert.Null(GameObject.Find("/BottleMix(Clone)"));
         }
+        for (int i = 1; i <= 2; i++)
+            Assert.Equal(L2MixContral.BotHsv_H[last[i - 1] - 1], GameObject.Find(Table + "cone" + i + "/roll/ice_cream/iceWithJuice")
+                .GetComponent<SpriteRenderer>().sharedMaterial.GetInt("_Hue"));
         foreach (var p in new[] { "tool3 candy", "tool4 candy", "tool5 wrapper" })
         {
             var a = p.Split(' ');
@@ -87,6 +93,18 @@ public class Level6Tests
         Run("wait 20");
         Assert.Equal(new[] { (true, targets[2]) }, got);
         Assert.Null(GameObject.Find("/BottleMix(Clone)"));
+
+        var chosen = new HashSet<int>();   // the last of the eight bottles may be a target too
+        Random.InitState(1);
+        for (int i = 0; i < 10; i++)
+        {
+            BottleMixPopUp.Show((ok, hsv) => { });
+            Run("wait 0.5");
+            chosen.UnionWith(Targets());
+            Object.Destroy(GameObject.Find("/BottleMix(Clone)"));
+            Run("wait 0.1");
+        }
+        Assert.Contains(8, chosen);
     }
 
     [Fact]

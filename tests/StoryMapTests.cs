@@ -22,6 +22,8 @@ public class StoryMapTests
     {
         var output = StartOn("Story");
         Host.Exec("wait 1");
+        var page = (Spine.RegionAttachment)GameObject.Find("/StoryBook").GetComponent<Spine.Unity.SkeletonAnimation>().skeleton.FindSlot("story_1").Attachment;
+        Assert.NotEqual(new float[8], page.uvs);   // the loaded page is mapped onto its region
         Host.Exec("click /Canvas/NextStoryBtn");
         Host.Exec("click /Canvas/NextStoryBtn");
         Assert.Single(output, "play button_common");

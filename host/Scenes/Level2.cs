@@ -29,7 +29,7 @@ public static class Level2Scene
         var face = em.Obj("faceDirt").At(0, 1.1f).Spr("face_dirt");
         var bobble = em.Obj("faceBobble").At(0, 1.1f);
         var bubbleZone = Zone(bobble, "bubbleZone", 0, 0, 2, 1.4f);
-        var rinseZone = Zone(bobble, "rinseZone", 0, 0, 2, 1.4f);
+        var rinseZone = Zone(bobble, "rinseZone", 0, 0, 3.4f, 2.8f);   // the bubbles' zone and the 0.7 a bubble may lie off it
         var hair = Zone(em, "hair", 0, 2.9f, 2, 1.2f);
         var debris = Zone(em, "debris", 0, -0.2f, 1.4f, 1);
         var red = Zone(em, "redDirt", 0, -1.5f, 1.4f, 1.2f);

@@ -36,7 +36,7 @@ public static class Level5Scene
         }
         var teeth = Zone(make, "teeth", -0.8f);
         var face = Zone(make, "face", 0, 1.8f, 0.9f);
-        var skin = Zone(make, "skin", 0, 1.8f, 0.9f);
+        var skin = Zone(make, "skin", 0, 3.2f, 2.3f);   // the face and the 0.7 a bubble may lie off it
         scene.eyeLinerZone = Zone(make, "eyeLiner", 1.8f);
         scene.eyeLashZone = Zone(make, "eyeLash", 1.2f);
         scene.eyeShadowZone = Zone(make, "eyeShadow", 0.6f);

@@ -31,12 +31,14 @@ public static class Level6Scene
             var table = content.Obj("table").At(0, -7);
             var boxes = new[] { "tabHoverBox/place", "candyHoverBox/candy", "wrapperHoverBox/wrapper" };
             var rolls = new SpriteRenderer[2];
+            var juice = new Material(Shader.Find("Sprites/Default"));   // one material asset for both ice creams' juice
             for (int i = 1; i <= 2; i++)
             {
                 float x = i == 1 ? -3 : 3;
                 var roll = table.Obj("cone" + i).At(x, 1).Obj("roll").Off();
                 rolls[i - 1] = roll.Spr();
                 foreach (var part in new[] { "ice_cream/iceWithJuice", "candy", "spoon", "wrapper" }) roll.Obj(part).Spr();
+                roll.transform.Find("ice_cream/iceWithJuice").GetComponent<SpriteRenderer>().sharedMaterial = juice;
                 foreach (var box in boxes) table.Obj(box + i).At(x, 1).Box(2, 2);
             }
             var juiceToIce = table.Obj("juiceToIce").At(10, 3).Anim();

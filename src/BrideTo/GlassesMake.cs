@@ -59,6 +59,7 @@ public class GlassesMake : MonoBehaviour
 		EventTriggerListener listener = _Waterbot.GetComponent<EventTriggerListener>();
 			listener.OnClick += delegate(GameObject go, UnityEngine.EventSystems.PointerEventData eventData)
 			{
+            if (isPlayingAnim) return;
             isPlayingAnim = true;
             _MainPanelAnim.Play("GlassesPour");
 

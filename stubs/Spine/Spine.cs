@@ -21,6 +21,7 @@ namespace Spine
         public string name;
         public AtlasPage page;
         public int width, height, originalWidth, originalHeight;
+        public float u, v, u2, v2;
         public bool rotate;
     }
 
@@ -30,10 +31,10 @@ namespace Spine
         readonly AtlasPage page;
         internal Atlas(AtlasPage page) { this.page = page; }
 
-        // the stand-in has no .atlas file: a region is made the first time its name is looked up
+        // the stand-in has no .atlas file: a region, spanning its whole page, is made the first time its name is looked up
         public AtlasRegion FindRegion(string name)
         {
-            if (!regions.TryGetValue(name, out var r)) regions[name] = r = new AtlasRegion { name = name, page = page };
+            if (!regions.TryGetValue(name, out var r)) regions[name] = r = new AtlasRegion { name = name, page = page, u2 = 1, v2 = 1 };
             return r;
         }
     }

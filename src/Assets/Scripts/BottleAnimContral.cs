@@ -22,19 +22,19 @@ public class BottleAnimContral : MonoBehaviour {
 		_perske.Skeleton.FindSlot ("6").a = 0;
 		_perske.AnimationState.SetAnimation (0,"animation",false);
 		AudioManager.Instance.PlaySoundEffect ("UI/water_pour", 1F, 0F, true);
-		StartCoroutine (showwater1());
-		StartCoroutine (delayBackTool());
+		StartCoroutine (showwater1(_perske));
+		StartCoroutine (delayBackTool(_perske));
 	}
 
-	IEnumerator showwater1()
+	IEnumerator showwater1(SkeletonGraphic perske)
 	{
 		yield return new WaitForSeconds (0.4f);
-		_perske.Skeleton.FindSlot ("6").a = 1;
+		perske.Skeleton.FindSlot ("6").a = 1;
 	}
 
-	IEnumerator delayBackTool()
+	IEnumerator delayBackTool(SkeletonGraphic perske)
 	{
 		yield return new WaitForSeconds (2.3f);
-		_perske.gameObject.SetActive (false);
+		perske.gameObject.SetActive (false);
 	}
 }

@@ -33,7 +33,7 @@ public class L2MixContral : MonoBehaviour {
 	IEnumerator mixTargetWater () {
 		yield return new WaitForSeconds (0.4f);
 		initBottleNum ();
-		int tm = 7;
+		int tm = 8;
 		for (int i = 0; i < targetType.Length; ++i) {
 			int n = Random.Range (0, tm--);
 			print(_bottleNum[n]);

@@ -14,6 +14,7 @@ public class VolcanoPop : PopUpUIManager {
     private bool[] finishMark = new bool[] { false, false, false, false, false };
 
     public static void Show() {
+        _callBackVol = null;
         Show("VolcanoPop");
     }
 

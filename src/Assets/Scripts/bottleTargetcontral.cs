@@ -22,7 +22,7 @@ public class bottleTargetcontral : MonoBehaviour {
 
 	public void setTargetBottle(int[] index)
 	{
-		if (_targetBottle.Length <= 0) {
+		if (_targetBottle[0] == null) {
 			init_bottle ();
 		}
 		for (int i = 0; i < _targetBottle.Length; ++i) {

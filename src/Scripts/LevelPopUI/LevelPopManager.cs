@@ -39,7 +39,7 @@ public class LevelPopManager : PopUpUIManager
 	    {
 		    audioGuid = AudioManager.Instance.PlayMusic(cell);
 	    }
-		StartCoroutine(delayClose(cell.length));
+		StartCoroutine(delayClose(cell ? cell.length : 0f));
 
     }
 

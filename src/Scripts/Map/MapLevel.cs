@@ -52,10 +52,10 @@ public class MapLevel : MonoBehaviour
             });
 
             Sequence s2 = DOTween.Sequence();
-            s2.Append(transform.DOScaleY(transform.localScale.x * 1.25f, 0.1f));
-            s2.Append(transform.DOScaleY(transform.localScale.x * 0.7f, 0.1f));
-            s2.Append(transform.DOScaleY(transform.localScale.x * 1.1f, 0.1f));
-            s2.Append(transform.DOScaleY(transform.localScale.x * 1f, 0.05f));
+            s2.Append(transform.DOScaleY(transform.localScale.y * 1.25f, 0.1f));
+            s2.Append(transform.DOScaleY(transform.localScale.y * 0.7f, 0.1f));
+            s2.Append(transform.DOScaleY(transform.localScale.y * 1.1f, 0.1f));
+            s2.Append(transform.DOScaleY(transform.localScale.y * 1f, 0.05f));
             s2.Play();
         }
     }

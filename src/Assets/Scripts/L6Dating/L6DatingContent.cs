@@ -411,9 +411,9 @@ public class L6DatingContent : MonoBehaviour
     void changeIceCreamHsv(int hsvIndex)
     {
         SpriteRenderer iceJuice = _rolls[_tool2HoverIndex - 1].transform.Find("ice_cream/iceWithJuice").GetComponent<SpriteRenderer>();
-        iceJuice.sharedMaterial.SetInt("_Hue", L2MixContral.BotHsv_H[hsvIndex - 1]);
-        iceJuice.sharedMaterial.SetFloat("_Saturation", L2MixContral.BotHsv_S[hsvIndex - 1]);
-        iceJuice.sharedMaterial.SetFloat("_Value", L2MixContral.BotHsv_V[hsvIndex - 1]);
+        iceJuice.material.SetInt("_Hue", L2MixContral.BotHsv_H[hsvIndex - 1]);
+        iceJuice.material.SetFloat("_Saturation", L2MixContral.BotHsv_S[hsvIndex - 1]);
+        iceJuice.material.SetFloat("_Value", L2MixContral.BotHsv_V[hsvIndex - 1]);
     }
     void playJuiceToIceAnim()
     {

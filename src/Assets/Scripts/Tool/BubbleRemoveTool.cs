@@ -110,7 +110,7 @@ public class BubbleRemoveTool : CollisionTriggerTool
             if (_bubble[i] != null)
             {
                 Vector3 d = _bubble[i].position - pos;
-                if (d.sqrMagnitude < radius)
+                if (d.sqrMagnitude < radius * radius)
                 {
                     Vector3 t = _bubble[i].localScale;
                     t.x -= 0.02f;

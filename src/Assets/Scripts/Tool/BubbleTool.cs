@@ -120,11 +120,12 @@ public class BubbleTool : CollisionTriggerTool
         Vector3 localPos = bubble.localPosition;
         localPos.z = 0;
 
-        float symbolX = UnityEngine.Random.value > 0 ? 1 : -1;
-        float symbolY = UnityEngine.Random.value > 0 ? 1 : -1;
+        float symbolX = UnityEngine.Random.value > 0.5f ? 1 : -1;
+        float symbolY = UnityEngine.Random.value > 0.5f ? 1 : -1;
 
         localPos += new Vector3(UnityEngine.Random.Range(minDistance, maxDistance)*symbolX,
             UnityEngine.Random.Range(minDistance, maxDistance)*symbolY, -m_Bubbles.Count*0.001f);
+        bubble.localPosition = new Vector3(localPos.x, localPos.y, bubble.localPosition.z + localPos.z);
         m_Bubbles.Add(bubble);
         _onCountChange.Invoke();
 

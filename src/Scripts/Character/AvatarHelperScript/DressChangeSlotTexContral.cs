@@ -32,13 +32,13 @@ public class DressChangeSlotTexContral :MonoBehaviour {
             return;
         }
 
-        if (_slotDictionary.ContainsKey(slotName)) {
+        if (_slotDictionary.ContainsKey(slotName) && _slotDictionary[slotName] != null) {
             DestroyImmediate(_slotDictionary[slotName].mainTexture);
 
             _slotDictionary[slotName].mainTexture = texture;
             
         } else {
-            _slotDictionary.Add(slotName, CreateRegionAttachmentByTexture(slot, texture));
+            _slotDictionary[slotName] = CreateRegionAttachmentByTexture(slot, texture);
             
         }
     }
@@ -139,6 +139,7 @@ public class DressChangeSlotTexContral :MonoBehaviour {
         foreach (Material mtr in _slotDictionary.Values) {
             if (mtr!= null) {
                 Destroy(mtr.mainTexture);
+                Destroy(mtr);
             }
         }
         _slotDictionary.Clear();

@@ -32,5 +32,10 @@ public class L1Tool1Drag : CollisionTriggerTool
             finishTool();
             _L1scene.tool1finish();
         }
+        else
+        {
+            SetDragEnable(true);
+            SetTouchEnable(true);
+        }
     }
 }

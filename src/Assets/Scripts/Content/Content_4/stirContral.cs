@@ -41,7 +41,8 @@ public class stirContral : MonoBehaviour {
 
 	IEnumerator showFingerTips(){
 		yield return new WaitForSeconds (0.6f);
-		_fingerTip.showScale (_fingerTip.transform.position, new Vector3 (1,1,1), new Vector3 (0.7f,0.7f,1), 0.8f, -1);
+		if (_fingerTip)
+			_fingerTip.showScale (_fingerTip.transform.position, new Vector3 (1,1,1), new Vector3 (0.7f,0.7f,1), 0.8f, -1);
 	}
 
 	void switchTouch(GameObject obj){

@@ -57,7 +57,7 @@ public class CollisionTriggerTool : BaseTool
         {
             this.colliders = collidersContainer.GetComponentsInChildren<Collider2D>();
         }
-        else
+        else if (this.colliders == null)
         {
             this.colliders = new Collider2D[0];
         }

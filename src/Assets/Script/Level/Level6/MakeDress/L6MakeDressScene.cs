@@ -452,7 +452,7 @@ public class L6MakeDressScene : MonoBehaviour
         if (tool != null)
         {
             tool.finishTool();
-            showToolParticles(eyeShadowZone.position);
+            showToolParticles(toolName == "tool6" ? lipgrossZone.position : eyeShadowZone.position);
         }
 
         checkMakeFinish();

@@ -125,6 +125,7 @@ public class BubbleTool : CollisionTriggerTool
 
         localPos += new Vector3(UnityEngine.Random.Range(minDistance, maxDistance)*symbolX,
             UnityEngine.Random.Range(minDistance, maxDistance)*symbolY, -m_Bubbles.Count*0.001f);
+        // the depth step goes on the depth it was dropped at, where BubbleRemoveTool measures its reach
         bubble.localPosition = new Vector3(localPos.x, localPos.y, bubble.localPosition.z + localPos.z);
         m_Bubbles.Add(bubble);
         _onCountChange.Invoke();

@@ -1,4 +1,4 @@
-// The host's command interpreter: data folder, scenes, clock and typed input (DESIGN.md, "The host").
+// The host's command interpreter: data folder, scenes, clock and typed input.
 using System;
 using System.Globalization;
 using System.IO;

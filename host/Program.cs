@@ -1,4 +1,4 @@
-// The console start: plays Unity's part for the game (DESIGN.md, "The host").
+// The console start: plays Unity's part for the game.
 using System;
 using System.IO;
 

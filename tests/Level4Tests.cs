@@ -90,7 +90,7 @@ public class Level4Tests
         Scene.Show2ndTools();
         int[] hues = { 309, 262, 78, 0, 27 };
         var clip = GameObject.Find("/Content/rightBot/clipNode/right1_3").GetComponent<SpriteRenderer>();
-        for (int i = 5; i >= 1; i--)
+        for (int i = hues.Length; i >= 1; i--)
         {
             Scene.T3playPourWater(Tool("color" + i));
             Assert.Equal(hues[i - 1], Scene._sprRightDrop.sharedMaterial.GetInt("_Hue"));

@@ -89,7 +89,7 @@ public static class Level4Prefabs
             {
                 s._scoreEm = popUp.Obj("scoreEm").At(3, -4).Add<Text>(t => t.text = "6");
                 s._otherHeads = new Transform[7];
-                for (int i = 0; i < 7; i++)
+                for (int i = 0; i < s._otherHeads.Length; i++)
                 {
                     var head = popUp.Obj("head" + (i + 1)).At(0, i - 3);
                     head.Img("head" + (i + 1));

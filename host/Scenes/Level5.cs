@@ -89,7 +89,7 @@ public static class Level5Scene
         var plate2 = Obj("/Canvas/DressPlate").At(-4, 0).Add<ToolsPlate>();
         Transform[] zones = { scene._hairZone, scene._topZone, scene._bottomZone, scene._shoesZone, scene._bagsZone };
         UnityAction[] hovers = { scene.dressTool1ONHover, scene.dressTool2ONHover, scene.dressTool3ONHover, scene.dressTool4ONHover, scene.dressTool5ONHover };
-        for (int i = 0; i < 5; i++)
+        for (int i = 0; i < zones.Length; i++)
         {
             var t = Tool<CollisionTriggerTool>(plate2, "dressTool" + (i + 1), zones[i].localPosition.y, zones[i]);
             t.gameObject.Add<UIButtonShow>(b => b.enabled = false);
@@ -97,9 +97,9 @@ public static class Level5Scene
         }
 
         // the bubble shower (100 px a unit) slides in from x 220 to -120 once the bubbles are full
-        var path = Obj("/Canvas/showerArea").At(3.56f, 1.3f);
-        path.transform.localScale = Vector3.one * 0.01f;
-        var shower = path.Obj("bubbleShowerPath").At(220, 0).Obj("toolBubbleShower").At(30, -270);
+        var area = Obj("/Canvas/showerArea").At(3.56f, 1.3f);
+        area.transform.localScale = Vector3.one * 0.01f;
+        var shower = area.Obj("bubbleShowerPath").At(220, 0).Obj("toolBubbleShower").At(30, -270);
         shower.Obj("default").Img("shower");
         shower.Add<UGUIDrag>();
         var particle = shower.Obj("particle").Add<ParticleSystem>();
@@ -123,7 +123,7 @@ public static class Level5Scene
         scene._dressDialogModel = dialog.Add<SkeletonAnimation>();
         scene.secondTools = second;
         scene._glasses = glasses.transform;
-        scene._bubbleShowerPath = path.transform.Find("bubbleShowerPath");
+        scene._bubbleShowerPath = area.transform.Find("bubbleShowerPath");
         scene._dressToolPlate = plate2;
         scene._dressModel = dressSke;
         scene._dressSkeChange = dress.Add<DressChangeSlotTexContral>(d => d._SkeAniamtion = dressSke);

@@ -32,7 +32,7 @@ public static class Level6Scene
             var boxes = new[] { "tabHoverBox/place", "candyHoverBox/candy", "wrapperHoverBox/wrapper" };
             var rolls = new SpriteRenderer[2];
             var juice = new Material(Shader.Find("Sprites/Default"));   // one material asset for both ice creams' juice
-            for (int i = 1; i <= 2; i++)
+            for (int i = 1; i <= rolls.Length; i++)
             {
                 float x = i == 1 ? -3 : 3;
                 var roll = table.Obj("cone" + i).At(x, 1).Obj("roll").Off();
@@ -45,7 +45,7 @@ public static class Level6Scene
             Tips.AddIndicators();
 
             string[] containers = { "tabHoverBox", "tabHoverBox", "candyHoverBox", "candyHoverBox", "wrapperHoverBox" };
-            for (int i = 1; i <= 5; i++)
+            for (int i = 1; i <= containers.Length; i++)
             {
                 var tool = plate.gameObject.Obj("tool" + i).At(-6 + 2 * i, 0);
                 tool.Obj("default").Img("tool" + i);

@@ -16,7 +16,7 @@ public static class MapScene
             canvas.Obj("mapTouchMask").Img();
             map._levelInfos = new List<MapLevel>();
             var mids = new List<Transform>();
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < Pins.Length; i++)
             {
                 var pin = canvas.Obj("level" + (i + 1)).At(Pins[i].x, Pins[i].y);
                 pin.Spr("pin_lock");

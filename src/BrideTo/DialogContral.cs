@@ -47,14 +47,12 @@ public class DialogContral : MonoBehaviour
 
 	private void loadske()
 	{
-		UnityEngine.Object o1 = ResourcesLoader.loadResources("L4prefab/model_Br");
-		GameObject g1 = Instantiate(o1) as GameObject;
-		g1.transform.SetParent(this.transform.Find("modelPath"));
-		g1.transform.localPosition = new Vector3(-5,-4,-0.1f);
-		_modelBr = g1.GetComponent<SkeletonAnimation>();
+		UnityEngine.Object brPrefab = ResourcesLoader.loadResources("L4prefab/model_Br");
+		GameObject brModel = Instantiate(brPrefab) as GameObject;
+		brModel.transform.SetParent(this.transform.Find("modelPath"));
+		brModel.transform.localPosition = new Vector3(-5,-4,-0.1f);
+		_modelBr = brModel.GetComponent<SkeletonAnimation>();
 
-		Vector3 enlocalm = _modelEm.transform.localPosition;
-		Vector3 fklocalm = _modelFk.transform.localPosition;
 		_modelEm.transform.parent = _modelPath;
 		_modelFk.transform.parent = _modelPath;
 		_modelEm.transform.localPosition = new Vector3(1.6f, -4, 0f);

@@ -19,8 +19,6 @@ public class L1LabUI:UIManager {
     private void initTools() {
         BaseTool[]  tools       = toolsPlate.GetComponentsInChildren<BaseTool>();
         AddTools(tools);
-
-        BaseTool tool3 = getTool("tool3");
     }
 
     /// <summary>

@@ -32,8 +32,8 @@ public class VolcanoPop : PopUpUIManager {
 
     public void vocFinishOne(VolcanoPopTool tool) {
         print("finishOne=====" + tool.gameObject.name);
-        string strTemp = tool.gameObject.name;
-        string num = strTemp.Substring(strTemp.Length-1,1);
+        string objName = tool.gameObject.name;
+        string num = objName.Substring(objName.Length-1,1);
         int index = num[0]-48;
 
         if (index>0 && index<6) {

@@ -88,7 +88,7 @@ public class VolcanoPopTool : CollisionTriggerTool
 
     protected void showFinishParticles(Vector3 pos)
     {
-        GameObject item = Instantiate(Resources.Load<GameObject>("1toolstarUI")) as GameObject;
+        GameObject item = Instantiate(Resources.Load<GameObject>("1toolstarUI"));
         // 设定父节点和坐标。
         item.transform.SetParent(collidersContainer.parent.parent, false);
         item.transform.position = pos;

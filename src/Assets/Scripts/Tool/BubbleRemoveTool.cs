@@ -71,8 +71,7 @@ public class BubbleRemoveTool : CollisionTriggerTool
             {
                 for (int i = 0, ni = TriggerPos.Count; i < ni; i++)
                 {
-                    var posD = TriggerPos[i];
-                    RemoveBubble(posD.position, triggerRadius);
+                    RemoveBubble(TriggerPos[i].position, triggerRadius);
                 }
 
                 //触发完成的判定
@@ -112,11 +111,11 @@ public class BubbleRemoveTool : CollisionTriggerTool
                 Vector3 d = _bubble[i].position - pos;
                 if (d.sqrMagnitude < radius * radius)
                 {
-                    Vector3 t = _bubble[i].localScale;
-                    t.x -= 0.02f;
-                    t.y -= 0.02f;
-                    _bubble[i].localScale = t;
-                    if (t.x <= 0.05f)
+                    Vector3 scale = _bubble[i].localScale;
+                    scale.x -= 0.02f;
+                    scale.y -= 0.02f;
+                    _bubble[i].localScale = scale;
+                    if (scale.x <= 0.05f)
                     {
                         removeIndex.Add(i);
                         Destroy(_bubble[i].gameObject);

@@ -111,7 +111,7 @@ public class BubbleTool : CollisionTriggerTool
         }
 
         Transform src = bubblePrefabs[UnityEngine.Random.Range(0, bubblePrefabs.Length)];
-        Transform bubble = GameObject.Instantiate(src) as Transform;
+        Transform bubble = GameObject.Instantiate(src);
         bubble.SetParent(parent);
 
         Vector3 scale = src.localScale*UnityEngine.Random.Range(minBubbleScale, maxBubbleScale);

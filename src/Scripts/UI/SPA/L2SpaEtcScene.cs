@@ -331,8 +331,8 @@ public class L2SpaEtcScene : MonoBehaviour
     private IEnumerator enableTool2()
     {
         yield return new WaitForSeconds(0.5f);
-        BaseTool tool1 = _UICanver.getTool("tool2");
-        tool1.transform.GetComponent<UGUIDrag>().enabled = false;
+        BaseTool tool = _UICanver.getTool("tool2");
+        tool.transform.GetComponent<UGUIDrag>().enabled = false;
 
         checkToolFinish();
     }
@@ -350,8 +350,8 @@ public class L2SpaEtcScene : MonoBehaviour
     private IEnumerator enableTool3()
     {
         yield return new WaitForSeconds(0.5f);
-        BaseTool tool1 = _UICanver.getTool("tool3");
-        tool1.transform.GetComponent<UGUIDrag>().enabled = false;
+        BaseTool tool = _UICanver.getTool("tool3");
+        tool.transform.GetComponent<UGUIDrag>().enabled = false;
 
         checkToolFinish();
     }
@@ -366,8 +366,8 @@ public class L2SpaEtcScene : MonoBehaviour
     private IEnumerator enableTool4()
     {
         yield return new WaitForSeconds(0.5f);
-        BaseTool tool1 = _UICanver.getTool("tool4");
-        tool1.transform.GetComponent<UGUIDrag>().enabled = false;
+        BaseTool tool = _UICanver.getTool("tool4");
+        tool.transform.GetComponent<UGUIDrag>().enabled = false;
 
         checkToolFinish();
     }
@@ -381,8 +381,8 @@ public class L2SpaEtcScene : MonoBehaviour
     private IEnumerator enableTool5()
     {
         yield return new WaitForSeconds(0.5f);
-        BaseTool tool1 = _UICanver.getTool("tool5");
-        tool1.transform.GetComponent<UGUIDrag>().enabled = false;
+        BaseTool tool = _UICanver.getTool("tool5");
+        tool.transform.GetComponent<UGUIDrag>().enabled = false;
 
         checkToolFinish();
     }

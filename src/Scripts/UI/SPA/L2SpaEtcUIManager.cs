@@ -21,10 +21,8 @@ public class L2SpaEtcUIManager : UIManager
     void initTools()
     {
 
-        BaseTool[] pan = toolsPlate.GetComponentsInChildren<BaseTool>();
-        AddTools(pan);
-
-        BaseTool comb = getTool("tool3");
+        BaseTool[] tools = toolsPlate.GetComponentsInChildren<BaseTool>();
+        AddTools(tools);
     }
 
     public string get2ndToolLockId(GameObject obj)

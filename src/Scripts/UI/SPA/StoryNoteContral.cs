@@ -113,10 +113,10 @@ public class StoryNoteContral : MonoBehaviour
         {
             _isPlayClick = true;
             clickNextStory();
-            Sequence _seqpa = DOTween.Sequence();
-            _seqpa.Append(_SkipBtn.DOScale(new Vector3(0.8f, 0.8f, 1), 0.2f));
-            _seqpa.Append(_SkipBtn.DOScale(Vector3.one, 0.2f));
-            _seqpa.OnComplete(() =>
+            Sequence pressSequence = DOTween.Sequence();
+            pressSequence.Append(_SkipBtn.DOScale(new Vector3(0.8f, 0.8f, 1), 0.2f));
+            pressSequence.Append(_SkipBtn.DOScale(Vector3.one, 0.2f));
+            pressSequence.OnComplete(() =>
             {
                 _isPlayClick = false;
             });

@@ -14,14 +14,14 @@ public class GlassesMake : MonoBehaviour
 	public Transform _panelZone;
 	public Image _glassN;
 	public Image _glassN_5;
-	GameObject _gameobjd;
+	GameObject _selectedBorder;
 	public Transform _Waterbot;
 	public Animator _MainPanelAnim;
 	private bool isPlayingAnim;
 	private Image _Mask;
 	private Transform _PopUp;
 	public Action<string> _actionFinish;
-	private string _strIndex;
+	private string _glassName;
     public FingerTips _fingerTip;
     private bool _isshowFingerTip;
 
@@ -70,17 +70,17 @@ public class GlassesMake : MonoBehaviour
 
 	void settoolIcon()
 	{
-		ToolsImageLoader theBagLoader = _ChoosePanel.GetComponent<ToolsImageLoader>();
-		theBagLoader.OnSelectItem += OnLipgrossSelectPaster;
+		ToolsImageLoader imageLoader = _ChoosePanel.GetComponent<ToolsImageLoader>();
+		imageLoader.OnSelectItem += OnGlassSelectPaster;
 
-		CollisionClickTool[] toolss =_ChoosePanel.GetComponentsInChildren<CollisionClickTool>();
-		for (int i = 0; i < toolss.Length; i++)
+		CollisionClickTool[] tools =_ChoosePanel.GetComponentsInChildren<CollisionClickTool>();
+		for (int i = 0; i < tools.Length; i++)
 		{
-			CollisionClickTool _tool = toolss[i];
+			CollisionClickTool _tool = tools[i];
 			_tool.collidersContainer = _panelZone;
 			_tool.updateContainer();
 			_tool.toolIndex = i+1;
-			_tool.OnPastered += onLipgrossPastered;
+			_tool.OnPastered += onGlassPastered;
 			if(i%2 == 1)
 			{
 				string _unlockUrl = _l4UI.get2ndToolLockId(_tool);
@@ -89,36 +89,36 @@ public class GlassesMake : MonoBehaviour
 		}
 	}
 
-	public void onLipgrossPastered (CollisionClickTool tool , Collider2D col)
+	public void onGlassPastered (CollisionClickTool tool , Collider2D col)
 	{
 		if(!isPlayingAnim)
 		{
-			if(_gameobjd)
+			if(_selectedBorder)
 			{
-				_gameobjd.transform.SetParent(tool.transform);
-				_gameobjd.transform.localScale = new Vector3(1,1,1);
-				_gameobjd.transform.localPosition = new Vector3(0,0,0);
+				_selectedBorder.transform.SetParent(tool.transform);
+				_selectedBorder.transform.localScale = new Vector3(1,1,1);
+				_selectedBorder.transform.localPosition = new Vector3(0,0,0);
 			}else
 			{
-				Sprite _spd = Resources.Load<Sprite>("border_");
-				_gameobjd = new GameObject("border_");
-				_gameobjd.AddComponent<Image>().sprite = _spd;
-				_gameobjd.transform.SetParent(tool.transform);
-				_gameobjd.transform.localScale = new Vector3(1,1,1);
-				_gameobjd.transform.localPosition = new Vector3(0,0,0);
+				Sprite borderSprite = Resources.Load<Sprite>("border_");
+				_selectedBorder = new GameObject("border_");
+				_selectedBorder.AddComponent<Image>().sprite = borderSprite;
+				_selectedBorder.transform.SetParent(tool.transform);
+				_selectedBorder.transform.localScale = new Vector3(1,1,1);
+				_selectedBorder.transform.localPosition = new Vector3(0,0,0);
 			}
 
-			ToolsImageLoader theBagLoader = _ChoosePanel.GetComponentInChildren<ToolsImageLoader>();
-			if(theBagLoader!= null)
+			ToolsImageLoader imageLoader = _ChoosePanel.GetComponentInChildren<ToolsImageLoader>();
+			if(imageLoader!= null)
 			{
-				theBagLoader.showSelectBtn();
+				imageLoader.showSelectBtn();
 			}
-			_strIndex = tool.gameObject.name;
-			string _imgUrl = "L4Co/"+_strIndex+".png";
+			_glassName = tool.gameObject.name;
+			string _imgUrl = "L4Co/"+_glassName+".png";
 			ResourcesLoader.Instance.loadStreamingAssets<Sprite>(_imgUrl, (UnityEngine.Object obj) => {
 				_glassN.sprite = obj as Sprite;
 			});
-			string _imgUrl_5 = "L4Co/"+_strIndex+"_5.png";
+			string _imgUrl_5 = "L4Co/"+_glassName+"_5.png";
 			ResourcesLoader.Instance.loadStreamingAssets<Sprite>(_imgUrl_5, (UnityEngine.Object obj) => {
 				_glassN_5.sprite = obj as Sprite;
 			});
@@ -134,7 +134,7 @@ public class GlassesMake : MonoBehaviour
             _fingerTip.showScale(_fingerTip.transform.position, Vector3.one, new Vector3(0.7f, 0.7f, 1), 0.8f, -1);
         }
     }
-	void OnLipgrossSelectPaster()
+	void OnGlassSelectPaster()
 	{
 		
 	}
@@ -144,11 +144,11 @@ public class GlassesMake : MonoBehaviour
 		yield return new WaitForSeconds(3.6f);
 		if(_actionFinish != null)
 		{
-			if(_strIndex == null)
+			if(_glassName == null)
 			{
-				_strIndex = "glass1";
+				_glassName = "glass1";
 			}
-			_actionFinish(_strIndex);
+			_actionFinish(_glassName);
 		}
 		
 		_PopUp.DOScale(Vector3.zero,0.4f);

@@ -8,7 +8,7 @@ public class SwitchContral : MonoBehaviour {
 	void Start () {
 		_switchOn=transform.Find ("switchOn");
 		_switchOn.gameObject.SetActive (false);
-		transform.GetComponent < SpriteTouch >().onDown .AddListener ( new UnityEngine.Events.UnityAction ( OnSwitchTouchDown ) );
+		transform.GetComponent < SpriteTouch >().onDown .AddListener ( OnSwitchTouchDown );
 		_lScene = GameObject.Find ("/Content").GetComponent < L4CompeteContent > ();
 		preHideself ();
 	}

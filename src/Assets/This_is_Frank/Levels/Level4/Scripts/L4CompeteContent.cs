@@ -280,8 +280,8 @@ public class L4CompeteContent : MonoBehaviour
 	IEnumerator enableTool2()
 	{
 		yield return new WaitForSeconds(0.5f);
-		BaseTool tool1 = _UICanver.getTool ("tool2");
-	    tool1.transform.GetComponent<UGUIDrag>().enabled = false;
+		BaseTool tool2 = _UICanver.getTool ("tool2");
+	    tool2.transform.GetComponent<UGUIDrag>().enabled = false;
 		_switchContral.setSwitchTouchEnable();
 		showSwitchTouchHand();
 	}
@@ -369,21 +369,21 @@ public class L4CompeteContent : MonoBehaviour
 
 	private void settool3Enable(bool tActive = true)
 	{
-		BaseTool tool2 = _UICanver.getTool ("tool3");
-		if(tool2 != null)
+		BaseTool tool3 = _UICanver.getTool ("tool3");
+		if(tool3 != null)
 		{
 			if(tActive)
 			{
-				tool2.transform.Find("Mask").gameObject.SetActive(false);
-				if(!tool2.isToolLocked)
+				tool3.transform.Find("Mask").gameObject.SetActive(false);
+				if(!tool3.isToolLocked)
 				{
-					tool2.transform.GetComponent<UGUIDrag>().enabled = true;
+					tool3.transform.GetComponent<UGUIDrag>().enabled = true;
 				}
 			}
 			else
 			{
-				tool2.transform.Find("Mask").gameObject.SetActive(true);
-		        tool2.transform.GetComponent<UGUIDrag>().enabled = false;
+				tool3.transform.Find("Mask").gameObject.SetActive(true);
+		        tool3.transform.GetComponent<UGUIDrag>().enabled = false;
 			}
 		}
 	}
@@ -438,9 +438,9 @@ public class L4CompeteContent : MonoBehaviour
 	{
 		yield return new WaitForSeconds(1.3f);
 		toolsPlate.popTools();
-		BaseTool tool1 = _UICanver.getTool ("tool3");
-		tool1.finishTool ();
-         tool1.transform.GetComponent<UGUIDrag>().enabled = false;		
+		BaseTool tool3 = _UICanver.getTool ("tool3");
+		tool3.finishTool ();
+         tool3.transform.GetComponent<UGUIDrag>().enabled = false;		
 		settool4Enable(true);		
 	}		
 
@@ -508,8 +508,8 @@ public class L4CompeteContent : MonoBehaviour
 	IEnumerator enableTool4()
 	{
 		yield return new WaitForSeconds(0.5f);
-		BaseTool tool1 = _UICanver.getTool ("tool4");
-	    tool1.transform.GetComponent<UGUIDrag>().enabled = false;
+		BaseTool tool4 = _UICanver.getTool ("tool4");
+	    tool4.transform.GetComponent<UGUIDrag>().enabled = false;
 		settool5Enable(true);
 	}
 	
@@ -570,8 +570,8 @@ public class L4CompeteContent : MonoBehaviour
 	IEnumerator enableTool5()
 	{
 		yield return new WaitForSeconds(0.5f);
-		BaseTool tool1 = _UICanver.getTool ("tool5");
-	    tool1.transform.GetComponent<UGUIDrag>().enabled = false;
+		BaseTool tool5 = _UICanver.getTool ("tool5");
+	    tool5.transform.GetComponent<UGUIDrag>().enabled = false;
 		hideToolPanel();
 		yield return new WaitForSeconds(7f);
 		ShowFkFail();

@@ -56,13 +56,13 @@ public class L4CompeteUI : UIManager {
 
     public BaseTool getTool(string toolName)
     {
-		foreach(BaseTool[] infoArray in m_toolsList)
+		foreach(BaseTool[] tools in m_toolsList)
 		{
-			foreach(BaseTool info in infoArray)
+			foreach(BaseTool tool in tools)
 			{
-				if(info.toolName.Equals(toolName))
+				if(tool.toolName.Equals(toolName))
 				{
-					return info;
+					return tool;
 				}
 			}
 		}

@@ -5,36 +5,36 @@ using Spine.Unity;
 public class BottleAnimContral : MonoBehaviour {
 
 	private SkeletonGraphic[] _bottleAnimations;
-	private SkeletonGraphic _perske;
+	private SkeletonGraphic _playingAnim;
 	// Use this for initialization
 	void Start () {
 		_bottleAnimations = this.gameObject.GetComponentsInChildren<SkeletonGraphic>();
-		foreach (var perske in _bottleAnimations)
+		foreach (var bottleAnim in _bottleAnimations)
 		{
-			perske.gameObject.SetActive (false);
+			bottleAnim.gameObject.SetActive (false);
 		}
 	}
 
 	public void playAnim(int index)
 	{
-		_perske = _bottleAnimations [index - 1];
-		_perske.gameObject.SetActive (true);
-		_perske.Skeleton.FindSlot ("6").a = 0;
-		_perske.AnimationState.SetAnimation (0,"animation",false);
+		_playingAnim = _bottleAnimations [index - 1];
+		_playingAnim.gameObject.SetActive (true);
+		_playingAnim.Skeleton.FindSlot ("6").a = 0;
+		_playingAnim.AnimationState.SetAnimation (0,"animation",false);
 		AudioManager.Instance.PlaySoundEffect ("UI/water_pour", 1F, 0F, true);
-		StartCoroutine (showwater1(_perske));
-		StartCoroutine (delayBackTool(_perske));
+		StartCoroutine (showwater1(_playingAnim));
+		StartCoroutine (delayBackTool(_playingAnim));
 	}
 
-	IEnumerator showwater1(SkeletonGraphic perske)
+	IEnumerator showwater1(SkeletonGraphic bottleAnim)
 	{
 		yield return new WaitForSeconds (0.4f);
-		perske.Skeleton.FindSlot ("6").a = 1;
+		bottleAnim.Skeleton.FindSlot ("6").a = 1;
 	}
 
-	IEnumerator delayBackTool(SkeletonGraphic perske)
+	IEnumerator delayBackTool(SkeletonGraphic bottleAnim)
 	{
 		yield return new WaitForSeconds (2.3f);
-		perske.gameObject.SetActive (false);
+		bottleAnim.gameObject.SetActive (false);
 	}
 }

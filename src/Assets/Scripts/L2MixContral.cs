@@ -33,9 +33,9 @@ public class L2MixContral : MonoBehaviour {
 	IEnumerator mixTargetWater () {
 		yield return new WaitForSeconds (0.4f);
 		initBottleNum ();
-		int tm = 8;
+		int remaining = 8;
 		for (int i = 0; i < targetType.Length; ++i) {
-			int n = Random.Range (0, tm--);
+			int n = Random.Range (0, remaining--);
 			print(_bottleNum[n]);
 			targetType [i] = _bottleNum [n];
 			_bottleNum.RemoveAt (n);
@@ -59,14 +59,14 @@ public class L2MixContral : MonoBehaviour {
 	{
 		string name = tool.name;
 		int index = name [name.Length -1] - '0';
-		bool iscandrag = false;
+		bool isTarget = false;
 		for (int i = 0; i < targetType.Length; ++i) {
 			if (targetType [i] == index) {
-				iscandrag = true;
+				isTarget = true;
 			}
 		}
 		//工具点击成功
-		if (iscandrag) {
+		if (isTarget) {
 			tool.gameObject.transform.DOLocalMove (new Vector3(-8,20.6f,0), 1.5f).OnComplete (()=>{ _animContral.playAnim(index);});
 			tool.tool_default_Image.DOFade (0, 0.1f).SetDelay (1.5f);
 			tool.changeToolImg ();
@@ -149,7 +149,7 @@ public class L2MixContral : MonoBehaviour {
 	
 	protected void showToolParticles(Vector3 pos)
 	{
-		GameObject particles = Instantiate(Resources.Load<GameObject>("1toolstarUI")) as GameObject;
+		GameObject particles = Instantiate(Resources.Load<GameObject>("1toolstarUI"));
 		particles.transform.SetParent (transform, false);
 		particles.transform.position = pos;
 		AudioManager.Instance.PlaySoundEffect ("UI/shiny", 1F, 0F, true);

@@ -20,7 +20,6 @@ public class L6DatingUI : UIManager
 	{
 		BaseTool[] tools = toolsPlate.GetComponentsInChildren<BaseTool>();
 		AddTools(tools);
-		BaseTool tool3 = getTool("tool3");
 	}
 
 	public string getToolLockId(BaseTool tool)
@@ -90,7 +89,7 @@ public class L6DatingUI : UIManager
 
 	private void Unlocked(LockIcon lockIcon)
 	{
-		GameObject particles = Instantiate(Resources.Load<GameObject>("particles_dress1")) as GameObject;
+		GameObject particles = Instantiate(Resources.Load<GameObject>("particles_dress1"));
 		particles.transform.SetParent (GameObject.Find ("/Content").transform, false);
 		particles.transform.position = lockIcon.transform.position;
 		AudioManager.Instance.PlaySoundEffect ("UI/shiny", 1F, 0F, true);

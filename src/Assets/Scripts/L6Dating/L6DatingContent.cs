@@ -17,7 +17,7 @@ public class L6DatingContent : MonoBehaviour
     public Spine.Unity.SkeletonAnimation _modelBrStand;
     private Vector3 _modelBrStandPos;
     public SecondTools secondTools;
-    GameObject gameobjd;
+    GameObject _selectedBorder;
     bool _isplaChangeMask = false;
 
     #region 第一个工具roll
@@ -235,37 +235,37 @@ public class L6DatingContent : MonoBehaviour
     }
     protected void showToolParticles(Vector3 pos)
     {
-        GameObject parTool = GameObject.Instantiate(Resources.Load<GameObject>("1toolstar")) as GameObject;
+        GameObject parTool = GameObject.Instantiate(Resources.Load<GameObject>("1toolstar"));
         parTool.transform.SetParent(GameObject.Find("/Canvas").transform, false);
         parTool.transform.position = pos;
         AudioManager.Instance.PlaySoundEffect("UI/shiny", 1f, 0, true);
     }
     #region 工具相关
-    public void onToolHover(string name, int indext)
+    public void onToolHover(string toolName, int index)
     {
-        switch (name)
+        switch (toolName)
         {
             case "tool1":
-                onTool1Hover(indext);
+                onTool1Hover(index);
                 break;
             case "tool2":
-                onTool2Hover(indext);
+                onTool2Hover(index);
                 break;
             case "tool3":
-                onTool3Hover(indext);
+                onTool3Hover(index);
                 break;
             case "tool4":
-                onTool4Hover(indext);
+                onTool4Hover(index);
                 break;
             case "tool5":
-                onTool5Hover(indext);
+                onTool5Hover(index);
                 break;
         }
     }
     #region 工具1roll
-    public void onTool1Hover(int indext)
+    public void onTool1Hover(int index)
     {
-        _tool1HoverIndex = indext;
+        _tool1HoverIndex = index;
         _toolsPlate.hideTools();
         Transform second1ShadowContainer = secondTools.loadSecondTools("Ice2ndTools/Rolls");
         ToolsImageLoader toolsImage = second1ShadowContainer.GetComponent<ToolsImageLoader>();
@@ -291,20 +291,20 @@ public class L6DatingContent : MonoBehaviour
         if (!_ischanging)
         {
             _ischanging = true;
-            if (gameobjd)
+            if (_selectedBorder)
             {
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0, 0, 0);
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0, 0, 0);
             }
             else
             {
-                Sprite bSp = Resources.Load<Sprite>("border_");
-                gameobjd = new GameObject("border_");
-                gameobjd.AddComponent<Image>().sprite = bSp;
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0, 0, 0);
+                Sprite borderSprite = Resources.Load<Sprite>("border_");
+                _selectedBorder = new GameObject("border_");
+                _selectedBorder.AddComponent<Image>().sprite = borderSprite;
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0, 0, 0);
             }
             ToolsImageLoader toolsImage = secondTools.GetComponentInChildren<ToolsImageLoader>();
             if (toolsImage != null)
@@ -390,9 +390,9 @@ public class L6DatingContent : MonoBehaviour
             }
         }
     }
-    public void onTool2Hover(int indext)
+    public void onTool2Hover(int index)
     {
-        _tool2HoverIndex = indext;
+        _tool2HoverIndex = index;
         BottleMixPopUp.Show(tool2FinishOnce);
         AudioManager.Instance.PlaySoundEffect("Level_6/choose your favourite", 1f, 0.4f, true);
         _rolls[_tool2HoverIndex - 1].transform.Find("ice_cream/iceWithJuice").GetComponent<SpriteRenderer>().DOFade(0, 0.2f).SetDelay(0.7f);
@@ -472,10 +472,10 @@ public class L6DatingContent : MonoBehaviour
     /// <summary>
     /// index= [1,2]
     /// </summary>
-    /// <param name="indext"></param>
-    public void onTool3Hover(int indext)
+    /// <param name="index"></param>
+    public void onTool3Hover(int index)
     {
-        _tool3HoverIndex = indext;
+        _tool3HoverIndex = index;
         _toolsPlate.hideTools();
         Transform second1ShadowContainer = secondTools.loadSecondTools("Ice2ndTools/Candy");
         ToolsImageLoader toolsImage = second1ShadowContainer.GetComponent<ToolsImageLoader>();
@@ -503,20 +503,20 @@ public class L6DatingContent : MonoBehaviour
         if (!_ischanging)
         {
             _ischanging = true;
-            if (gameobjd)
+            if (_selectedBorder)
             {
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0, 0, 0);
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0, 0, 0);
             }
             else
             {
-                Sprite bSp = Resources.Load<Sprite>("border_");
-                gameobjd = new GameObject("border_");
-                gameobjd.AddComponent<Image>().sprite = bSp;
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0, 0, 0);
+                Sprite borderSprite = Resources.Load<Sprite>("border_");
+                _selectedBorder = new GameObject("border_");
+                _selectedBorder.AddComponent<Image>().sprite = borderSprite;
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0, 0, 0);
             }
             ToolsImageLoader toolsImage = secondTools.GetComponentInChildren<ToolsImageLoader>();
             if (toolsImage != null)
@@ -597,9 +597,9 @@ public class L6DatingContent : MonoBehaviour
     /// <summary>
     /// 鼠标悬浮在第四个工具
     /// </summary>
-    public void onTool4Hover(int indext)
+    public void onTool4Hover(int index)
     {
-        _tool4HoverIndex = indext;
+        _tool4HoverIndex = index;
         _toolsPlate.hideTools();
         Transform second1ShadowContainer = secondTools.loadSecondTools("Ice2ndTools/Spoon");
         ToolsImageLoader toolsImage = second1ShadowContainer.GetComponent<ToolsImageLoader>();
@@ -626,20 +626,20 @@ public class L6DatingContent : MonoBehaviour
         if (!_ischanging)
         {
             _ischanging = true;
-            if (gameobjd)
+            if (_selectedBorder)
             {
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0, 0, 0);
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0, 0, 0);
             }
             else
             {
-                Sprite bSp = Resources.Load<Sprite>("border_");
-                gameobjd = new GameObject("border_");
-                gameobjd.AddComponent<Image>().sprite = bSp;
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0, 0, 0);
+                Sprite borderSprite = Resources.Load<Sprite>("border_");
+                _selectedBorder = new GameObject("border_");
+                _selectedBorder.AddComponent<Image>().sprite = borderSprite;
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0, 0, 0);
             }
             ToolsImageLoader toolsImage = secondTools.GetComponentInChildren<ToolsImageLoader>();
             if (toolsImage != null)
@@ -719,9 +719,9 @@ public class L6DatingContent : MonoBehaviour
             }
         }
     }
-    public void onTool5Hover(int indext)
+    public void onTool5Hover(int index)
     {
-        _tool5HoverIndex = indext;
+        _tool5HoverIndex = index;
         _toolsPlate.hideTools();
         Transform second1ShadowContainer = secondTools.loadSecondTools("Ice2ndTools/Wrapper");
         ToolsImageLoader toolsImage = second1ShadowContainer.GetComponent<ToolsImageLoader>();
@@ -747,20 +747,20 @@ public class L6DatingContent : MonoBehaviour
         if (!_ischanging)
         {
             _ischanging = true;
-            if (gameobjd)
+            if (_selectedBorder)
             {
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0, 0, 0);
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0, 0, 0);
             }
             else
             {
-                Sprite bSp = Resources.Load<Sprite>("border_");
-                gameobjd = new GameObject("border_");
-                gameobjd.AddComponent<Image>().sprite = bSp;
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0, 0, 0);
+                Sprite borderSprite = Resources.Load<Sprite>("border_");
+                _selectedBorder = new GameObject("border_");
+                _selectedBorder.AddComponent<Image>().sprite = borderSprite;
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0, 0, 0);
             }
             ToolsImageLoader toolsImage = secondTools.GetComponentInChildren<ToolsImageLoader>();
             if (toolsImage != null)
@@ -852,7 +852,7 @@ public class L6DatingContent : MonoBehaviour
     }
     protected void showParticlesLevel(Vector3 pos)
     {
-        GameObject particles_finishlevel = GameObject.Instantiate(Resources.Load<GameObject>("particles_finishlevel")) as GameObject;
+        GameObject particles_finishlevel = GameObject.Instantiate(Resources.Load<GameObject>("particles_finishlevel"));
         particles_finishlevel.transform.SetParent(GameObject.Find("/Canvas").transform, false);
         particles_finishlevel.transform.position = pos;
     }

@@ -20,7 +20,6 @@ public class L6MakeDressUi : UIManager {
 		if (toolsPlate2 != null) {
 			BaseTool[] tools = toolsPlate2.GetComponentsInChildren<BaseTool> ();
 			AddTools (tools);
-			var dressTool3 = getTool("dressTool3");
 		}
 	}
 	
@@ -28,7 +27,6 @@ public class L6MakeDressUi : UIManager {
 	{
 		var tools = toolsPlate.GetComponentsInChildren<BaseTool> ();
 		AddTools (tools);
-		var tool = getTool ("tool3");
 	}
 
 	public string getToolLockId (BaseTool tool)
@@ -94,7 +92,7 @@ public class L6MakeDressUi : UIManager {
 
 	private void Unlocked (LockIcon lockIcon)
 	{
-		var effect = (GameObject)Instantiate (Resources.Load<GameObject> ("particles_dress1"));
+		var effect = Instantiate (Resources.Load<GameObject> ("particles_dress1"));
 		effect.transform.SetParent (GameObject.Find ("/GameContent").transform, false);
 		effect.transform.position = lockIcon.transform.position;
 		AudioManager.Instance.PlaySoundEffect ("UI/shiny");

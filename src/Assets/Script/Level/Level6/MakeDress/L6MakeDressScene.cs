@@ -14,7 +14,7 @@ public class L6MakeDressScene : MonoBehaviour
     Transform _brDialogHead;
 
     public SecondTools secondTools;  //二级工具栏
-    GameObject gameobjd;
+    GameObject _selectedBorder;
 
     public DressChangeSlotTexContral _makeSkeChange;
 
@@ -209,8 +209,8 @@ public class L6MakeDressScene : MonoBehaviour
     IEnumerator tool2Enable()
     {
         yield return new WaitForSeconds(0.5f);
-        BaseTool tool1 = _l6UI.getTool("tool2");
-        tool1.transform.GetComponent<UGUIDrag>().enabled = false;
+        BaseTool tool2 = _l6UI.getTool("tool2");
+        tool2.transform.GetComponent<UGUIDrag>().enabled = false;
         checkMakeFinish();
         checkTool1_3Finish();
     }
@@ -238,8 +238,8 @@ public class L6MakeDressScene : MonoBehaviour
     {
         
         yield return new WaitForSeconds(0.5f);
-        BaseTool tool1 = _l6UI.getTool("tool3");
-        tool1.transform.GetComponent<UGUIDrag>().enabled = false;
+        BaseTool tool3 = _l6UI.getTool("tool3");
+        tool3.transform.GetComponent<UGUIDrag>().enabled = false;
     }
 
     void showBubbleShowerHandTips()
@@ -334,8 +334,8 @@ public class L6MakeDressScene : MonoBehaviour
     IEnumerator tool4Enable()
     {
         yield return new WaitForSeconds(0.5f);
-        BaseTool tool1 = _l6UI.getTool("tool4");
-        tool1.transform.GetComponent<UGUIDrag>().enabled = false;
+        BaseTool tool4 = _l6UI.getTool("tool4");
+        tool4.transform.GetComponent<UGUIDrag>().enabled = false;
         checkMakeFinish();
     }
 
@@ -362,8 +362,8 @@ public class L6MakeDressScene : MonoBehaviour
     {
         _makeToolsPlate.hideTools(0);
         Transform tranTool = secondTools.loadSecondTools("2ndTools/EyeShadows");
-        ToolsImageLoader iamgeLoader = tranTool.GetComponent<ToolsImageLoader>();
-        iamgeLoader.OnSelectItem += OnShadowSelectPaster;
+        ToolsImageLoader imageLoader = tranTool.GetComponent<ToolsImageLoader>();
+        imageLoader.OnSelectItem += OnShadowSelectPaster;
 
         CollisionClickTool [] items = tranTool.GetComponentsInChildren<CollisionClickTool>();
         int iLength = items.Length;
@@ -389,20 +389,20 @@ public class L6MakeDressScene : MonoBehaviour
         if (!_ischanging)
         {
             _ischanging = true;
-            if (gameobjd)
+            if (_selectedBorder)
             {
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             else
             {
                 Sprite sp = Resources.Load<Sprite>("border_");
-                gameobjd = new GameObject("border_");
-                gameobjd.AddComponent<Image>().sprite = sp;
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder = new GameObject("border_");
+                _selectedBorder.AddComponent<Image>().sprite = sp;
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             ToolsImageLoader _toolsImg = secondTools.GetComponentInChildren<ToolsImageLoader>();
             if (_toolsImg != null)
@@ -460,7 +460,7 @@ public class L6MakeDressScene : MonoBehaviour
 
     protected void showToolParticles(Vector3 pos)
     {
-        GameObject showParticle = GameObject.Instantiate(Resources.Load<GameObject>("1toolstar")) as GameObject;
+        GameObject showParticle = GameObject.Instantiate(Resources.Load<GameObject>("1toolstar"));
         showParticle.transform.SetParent(GameObject.Find("/Canvas").transform, false);
         showParticle.transform.position = pos;
         AudioManager.Instance.PlaySoundEffect("UI/shiny", 1, 0, true);
@@ -489,8 +489,8 @@ public class L6MakeDressScene : MonoBehaviour
     {
         _makeToolsPlate.hideTools(0);
         Transform tranTool = secondTools.loadSecondTools("2ndTools/Lipgross");
-        ToolsImageLoader iamgeLoader = tranTool.GetComponent<ToolsImageLoader>();
-        iamgeLoader.OnSelectItem += OnLipgrossSelectPaster;
+        ToolsImageLoader imageLoader = tranTool.GetComponent<ToolsImageLoader>();
+        imageLoader.OnSelectItem += OnLipgrossSelectPaster;
 
         CollisionClickTool[] items = tranTool.GetComponentsInChildren<CollisionClickTool>();
         int iLength = items.Length;
@@ -500,7 +500,7 @@ public class L6MakeDressScene : MonoBehaviour
             _tool.collidersContainer = lipgrossZone;
             _tool.updateContainer();
             _tool.toolIndex = count + 1;
-            _tool.OnPastered += new System.Action<CollisionClickTool, Collider2D>(onLipgrossPastered);
+            _tool.OnPastered += onLipgrossPastered;
             if (count % 2 == 1)
             {
                 string lockId = _l6UI.getSecondToolLockId(_tool);
@@ -514,20 +514,20 @@ public class L6MakeDressScene : MonoBehaviour
         if (!_ischanging)
         {
             _ischanging = true;
-            if (gameobjd)
+            if (_selectedBorder)
             {
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             else
             {
                 Sprite sp = Resources.Load<Sprite>("border_");
-                gameobjd = new GameObject("border_");
-                gameobjd.AddComponent<Image>().sprite = sp;
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder = new GameObject("border_");
+                _selectedBorder.AddComponent<Image>().sprite = sp;
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             ToolsImageLoader _toolsImg = secondTools.GetComponentInChildren<ToolsImageLoader>();
             if (_toolsImg != null)
@@ -649,8 +649,8 @@ public class L6MakeDressScene : MonoBehaviour
     {
         _dressToolPlate.hideTools(0);
         Transform tranTool = secondTools.loadSecondTools("2ndTools/Hair");
-        ToolsImageLoader iamgeLoader = tranTool.GetComponent<ToolsImageLoader>();
-        iamgeLoader.OnSelectItem += OnHairSelectPaster;
+        ToolsImageLoader imageLoader = tranTool.GetComponent<ToolsImageLoader>();
+        imageLoader.OnSelectItem += OnHairSelectPaster;
 
         CollisionClickTool[] items = tranTool.GetComponentsInChildren<CollisionClickTool>();
         int iLength = items.Length;
@@ -660,7 +660,7 @@ public class L6MakeDressScene : MonoBehaviour
             _tool.collidersContainer = _hairZone;
             _tool.updateContainer();
             _tool.toolIndex = count + 1;
-            _tool.OnPastered += new System.Action<CollisionClickTool, Collider2D>(onHairPastered);
+            _tool.OnPastered += onHairPastered;
             if (count % 2 == 1)
             {
                 string lockId = _l6UI.getSecondToolLockId(_tool);
@@ -676,20 +676,20 @@ public class L6MakeDressScene : MonoBehaviour
         if (!_ischanging)
         {
             _ischanging = true;
-            if (gameobjd)
+            if (_selectedBorder)
             {
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             else
             {
                 Sprite sp = Resources.Load<Sprite>("border_");
-                gameobjd = new GameObject("border_");
-                gameobjd.AddComponent<Image>().sprite = sp;
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder = new GameObject("border_");
+                _selectedBorder.AddComponent<Image>().sprite = sp;
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             ToolsImageLoader _toolsImg = secondTools.GetComponentInChildren<ToolsImageLoader>();
             if (_toolsImg != null)
@@ -766,8 +766,8 @@ public class L6MakeDressScene : MonoBehaviour
         _dressToolPlate.hideTools(0);
         Transform tranTool = secondTools.loadSecondTools("2ndTools/Tops");
 
-        ToolsImageLoader iamgeLoader = tranTool.GetComponent<ToolsImageLoader>();
-        iamgeLoader.OnSelectItem += OnTopsSelectPaster;
+        ToolsImageLoader imageLoader = tranTool.GetComponent<ToolsImageLoader>();
+        imageLoader.OnSelectItem += OnTopsSelectPaster;
 
         CollisionClickTool[] items = tranTool.GetComponentsInChildren<CollisionClickTool>();
         int iLength = items.Length;
@@ -777,7 +777,7 @@ public class L6MakeDressScene : MonoBehaviour
             _tool.collidersContainer = _topZone;
             _tool.updateContainer();
             _tool.toolIndex = count + 1;
-            _tool.OnPastered += new System.Action<CollisionClickTool, Collider2D>(onTopsPastered);
+            _tool.OnPastered += onTopsPastered;
             if (count % 2 == 1)
             {
                 string lockId = _l6UI.getSecondToolLockId(_tool);
@@ -791,20 +791,20 @@ public class L6MakeDressScene : MonoBehaviour
         if (!_ischanging)
         {
             _ischanging = true;
-            if (gameobjd)
+            if (_selectedBorder)
             {
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             else
             {
                 Sprite sp = Resources.Load<Sprite>("border_");
-                gameobjd = new GameObject("border_");
-                gameobjd.AddComponent<Image>().sprite = sp;
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder = new GameObject("border_");
+                _selectedBorder.AddComponent<Image>().sprite = sp;
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             ToolsImageLoader _toolsImg = secondTools.GetComponentInChildren<ToolsImageLoader>();
             if (_toolsImg != null)
@@ -856,8 +856,8 @@ public class L6MakeDressScene : MonoBehaviour
         _dressToolPlate.hideTools(0);
         Transform tranTool = secondTools.loadSecondTools("2ndTools/Bottom");
 
-        ToolsImageLoader iamgeLoader = tranTool.GetComponent<ToolsImageLoader>();
-        iamgeLoader.OnSelectItem += OnBottomSelectPaster;
+        ToolsImageLoader imageLoader = tranTool.GetComponent<ToolsImageLoader>();
+        imageLoader.OnSelectItem += OnBottomSelectPaster;
 
         CollisionClickTool[] items = tranTool.GetComponentsInChildren<CollisionClickTool>();
         int iLength = items.Length;
@@ -867,7 +867,7 @@ public class L6MakeDressScene : MonoBehaviour
             _tool.collidersContainer = _bottomZone;
             _tool.updateContainer();
             _tool.toolIndex = count + 1;
-            _tool.OnPastered += new System.Action<CollisionClickTool, Collider2D>(onBottomPastered);
+            _tool.OnPastered += onBottomPastered;
             if (count % 2 == 1)
             {
                 string lockId = _l6UI.getSecondToolLockId(_tool);
@@ -882,20 +882,20 @@ public class L6MakeDressScene : MonoBehaviour
         if (!_ischanging)
         {
             _ischanging = true;
-            if (gameobjd)
+            if (_selectedBorder)
             {
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             else
             {
                 Sprite sp = Resources.Load<Sprite>("border_");
-                gameobjd = new GameObject("border_");
-                gameobjd.AddComponent<Image>().sprite = sp;
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder = new GameObject("border_");
+                _selectedBorder.AddComponent<Image>().sprite = sp;
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             ToolsImageLoader _toolsImg = secondTools.GetComponentInChildren<ToolsImageLoader>();
             if (_toolsImg != null)
@@ -949,8 +949,8 @@ public class L6MakeDressScene : MonoBehaviour
         _dressToolPlate.hideTools(0);
         Transform tranTool = secondTools.loadSecondTools("2ndTools/Shoes");
 
-        ToolsImageLoader iamgeLoader = tranTool.GetComponent<ToolsImageLoader>();
-        iamgeLoader.OnSelectItem += OnShoesSelectPaster;
+        ToolsImageLoader imageLoader = tranTool.GetComponent<ToolsImageLoader>();
+        imageLoader.OnSelectItem += OnShoesSelectPaster;
 
         CollisionClickTool[] items = tranTool.GetComponentsInChildren<CollisionClickTool>();
         int iLength = items.Length;
@@ -960,7 +960,7 @@ public class L6MakeDressScene : MonoBehaviour
             _tool.collidersContainer = _shoesZone;
             _tool.updateContainer();
             _tool.toolIndex = count + 1;
-            _tool.OnPastered += new System.Action<CollisionClickTool, Collider2D>(onShoesPastered);
+            _tool.OnPastered += onShoesPastered;
             if (count % 2 == 1)
             {
                 string lockId = _l6UI.getSecondToolLockId(_tool);
@@ -975,20 +975,20 @@ public class L6MakeDressScene : MonoBehaviour
         if (!_ischanging)
         {
             _ischanging = true;
-            if (gameobjd)
+            if (_selectedBorder)
             {
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             else
             {
                 Sprite sp = Resources.Load<Sprite>("border_");
-                gameobjd = new GameObject("border_");
-                gameobjd.AddComponent<Image>().sprite = sp;
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder = new GameObject("border_");
+                _selectedBorder.AddComponent<Image>().sprite = sp;
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             ToolsImageLoader _toolsImg = secondTools.GetComponentInChildren<ToolsImageLoader>();
             if (_toolsImg != null)
@@ -1043,8 +1043,8 @@ public class L6MakeDressScene : MonoBehaviour
 
         Transform tranTool = secondTools.loadSecondTools("2ndTools/Bags");
 
-        ToolsImageLoader iamgeLoader = tranTool.GetComponent<ToolsImageLoader>();
-        iamgeLoader.OnSelectItem += OnBagsSelectPaster;
+        ToolsImageLoader imageLoader = tranTool.GetComponent<ToolsImageLoader>();
+        imageLoader.OnSelectItem += OnBagsSelectPaster;
 
         CollisionClickTool[] items = tranTool.GetComponentsInChildren<CollisionClickTool>();
         int iLength = items.Length;
@@ -1054,7 +1054,7 @@ public class L6MakeDressScene : MonoBehaviour
             _tool.collidersContainer = _bagsZone;
             _tool.updateContainer();
             _tool.toolIndex = count + 1;
-            _tool.OnPastered += new System.Action<CollisionClickTool, Collider2D>(onBagsPastered);
+            _tool.OnPastered += onBagsPastered;
             if (count % 2 == 1)
             {
                 string lockId = _l6UI.getSecondToolLockId(_tool);
@@ -1069,20 +1069,20 @@ public class L6MakeDressScene : MonoBehaviour
         if (!_ischanging)
         {
             _ischanging = true;
-            if (gameobjd)
+            if (_selectedBorder)
             {
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             else
             {
                 Sprite sp = Resources.Load<Sprite>("border_");
-                gameobjd = new GameObject("border_");
-                gameobjd.AddComponent<Image>().sprite = sp;
-                gameobjd.transform.SetParent(tool.transform);
-                gameobjd.transform.localScale = new Vector3(1f, 1f, 1f);
-                gameobjd.transform.localPosition = new Vector3(0f, 0f, 0f);
+                _selectedBorder = new GameObject("border_");
+                _selectedBorder.AddComponent<Image>().sprite = sp;
+                _selectedBorder.transform.SetParent(tool.transform);
+                _selectedBorder.transform.localScale = new Vector3(1f, 1f, 1f);
+                _selectedBorder.transform.localPosition = new Vector3(0f, 0f, 0f);
             }
             ToolsImageLoader _toolsImg = secondTools.GetComponentInChildren<ToolsImageLoader>();
             if (_toolsImg != null)
@@ -1102,7 +1102,7 @@ public class L6MakeDressScene : MonoBehaviour
             {
                 isbagVoplaying = true;
                 AudioManager.Instance.PlaySoundEffect("Level_5/wow, perfect", 1, 0, true);
-                StartCoroutine(resetNeckVo());
+                StartCoroutine(resetBagVo());
             }
 
             StartCoroutine(resetChanging());
@@ -1124,7 +1124,7 @@ public class L6MakeDressScene : MonoBehaviour
         });
     }
 
-    IEnumerator resetNeckVo()
+    IEnumerator resetBagVo()
     {
         yield return new WaitForSeconds(2.6f);
         isbagVoplaying = false;
@@ -1188,7 +1188,7 @@ public class L6MakeDressScene : MonoBehaviour
     }
     protected void showParticlesLevel(Vector3 pos)
     {
-        GameObject showParticle = GameObject.Instantiate(Resources.Load<GameObject>("particles_finishlevel")) as GameObject;
+        GameObject showParticle = GameObject.Instantiate(Resources.Load<GameObject>("particles_finishlevel"));
         showParticle.transform.SetParent(GameObject.Find("/Canvas").transform, false);
         showParticle.transform.position = pos;
     }

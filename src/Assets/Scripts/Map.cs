@@ -19,9 +19,9 @@ public class HeadContral : MonoBehaviour
 	private Action _endCallback;
     void Start()
     {
-		List<MapLevel> levelIndos = GameObject.Find ("/Canvas").GetComponent<Map>()._levelInfos;
-		for (int i = 0;i < 6; ++i) {
-			_pos[i] = levelIndos[i].transform.position;
+		List<MapLevel> levelInfos = GameObject.Find ("/Canvas").GetComponent<Map>()._levelInfos;
+		for (int i = 0;i < _pos.Length; ++i) {
+			_pos[i] = levelInfos[i].transform.position;
 		}
 		_startIndex = GameData.Instance.getHeadPos() - 1;
 		transform.position = _pos [_startIndex];
@@ -92,9 +92,6 @@ public class Map : MonoBehaviour
 			_mapTouchMask = transform.Find ("mapTouchMask").gameObject;
 		}
 		_mapTouchMask.SetActive (false);
-        bool isFirst = GameData.Instance.isFirstRun();
-        int completeLevel = GameData.Instance.MaxCompleteLevel;
-
         for (int i = 0; i < 6; i++)
         {
             if (UnlockManager.instance.isLevelLocked(_levelInfos[i].levelId))
@@ -190,7 +187,6 @@ public class Map : MonoBehaviour
 
     public void OnClickButton(GameObject go)
     {
-        string name = go.name;
         MapLevel item = go.GetComponent<MapLevel>();
         if (item == null || item.levelId == 0)
         {
@@ -203,7 +199,7 @@ public class Map : MonoBehaviour
             if (item.levelId == GameData.Instance.MayNext)
             {
                 selectLevel(item);
-				GameObject particles = Instantiate(Resources.Load<GameObject>("5clickLevel")) as GameObject;
+				GameObject particles = Instantiate(Resources.Load<GameObject>("5clickLevel"));
 				particles.transform.SetParent (item.transform, false);
 				particles.transform.position = item.transform.position;
             }
@@ -214,7 +210,7 @@ public class Map : MonoBehaviour
         else
         {
             selectLevel(item);
-			GameObject particles = Instantiate(Resources.Load<GameObject>("5clickLevel")) as GameObject;
+			GameObject particles = Instantiate(Resources.Load<GameObject>("5clickLevel"));
 			particles.transform.SetParent (item.transform, false);
 			particles.transform.position = item.transform.position;
         }

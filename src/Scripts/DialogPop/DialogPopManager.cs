@@ -41,18 +41,17 @@ public class DialogPopManager : UIManager
 
 	public static void Show(string csvPath , Action endcb = null , Action<int> playcb = null , Action<int> stopcb = null)
 	{
-		UnityEngine.Object res = ResourcesLoader.loadResources("DialogPop");
-		GameObject resgo = Instantiate (res) as GameObject;
+		GameObject resgo = Instantiate (ResourcesLoader.loadResources("DialogPop")) as GameObject;
 		resgo.transform.GetComponent<Canvas> ().worldCamera = Camera.main;
 
 		DialogPopManager manager = resgo.GetComponent<DialogPopManager>();
 		manager.initListData(csvPath, endcb, playcb, stopcb);
 	}
 
-	public void initListData(string csvPath , Action endscb, Action<int> playcb, Action<int> stopcb)
+	public void initListData(string csvPath , Action endcb, Action<int> playcb, Action<int> stopcb)
 	{
 		_csvPath = csvPath;
-		_endcb = endscb;
+		_endcb = endcb;
 		_playcb = playcb;
 		_stopcb = stopcb;
 	}
@@ -63,7 +62,6 @@ public class DialogPopManager : UIManager
 		
 		_pushOut = _transform.Find("pushOut");
 		
-		Vector3 i = _pushOut.localPosition;
 		_pushOut.localScale = new Vector3(0.0f, 0.0f, 1.0f);
 		_textBg = _pushOut.Find("TextBg");
 		_talkText = _pushOut.Find("TalkText");
@@ -117,9 +115,9 @@ public class DialogPopManager : UIManager
 			DataDialog dataDialog = _talkData[_talkDataIndex];
 			_talkText.GetComponent<Text>().text = dataDialog.talkWords;
 			_textBg.localScale = new Vector3(dataDialog.sScale, 1f, 1f);
-			AudioClip cell = Resources.Load<AudioClip>(dataDialog.musicpath);
-			AudioManager.Instance.PlaySoundEffect(cell,1,fadeTime:0.5f);
-			_delayTime = cell.length + 0.5f;
+			AudioClip clip = Resources.Load<AudioClip>(dataDialog.musicpath);
+			AudioManager.Instance.PlaySoundEffect(clip,1,fadeTime:0.5f);
+			_delayTime = clip.length + 0.5f;
 
 			RectTransform rectTransform = _pushOut.GetComponent<RectTransform>();
 			if(dataDialog.sScale == 1)
@@ -188,23 +186,23 @@ public class DialogPopManager : UIManager
 	
 	void loadCsvData(Action endcbl = null)
 	{
-		TextAsset cr = Resources.Load(_csvPath) as TextAsset;
-		List<List<string>> tarr = MyDecode(cr.ToString());
+		TextAsset csv = Resources.Load(_csvPath) as TextAsset;
+		List<List<string>> rows = MyDecode(csv.ToString());
 
-		List<string> tarr_l0 = tarr[0];
-		int tr_len = tarr.Count; 
-		int tr_l0_len = tarr[0].Count;
-		for (int i = 1; i < tr_len; i ++) 
+		List<string> header = rows[0];
+		int rowCount = rows.Count; 
+		int columnCount = rows[0].Count;
+		for (int i = 1; i < rowCount; i ++) 
 		{
-			List<string> tr_i = tarr[i];
+			List<string> row = rows[i];
 			DataDialog dataItem = new DataDialog();
 			int page = 0;
-			for (int j = 0; j < tr_l0_len;j ++)
+			for (int j = 0; j < columnCount;j ++)
 			{
-				string item = tr_i[j];
+				string item = row[j];
 				if (string.IsNullOrEmpty (item))
 					continue;
-				switch (tarr_l0[j].ToString())
+				switch (header[j].ToString())
 				{
 				case "page":
 					page = int.Parse (item);
@@ -244,11 +242,11 @@ public class DialogPopManager : UIManager
 		List<List<string>>table = new List<List<string>>();
 		List<string>row = new List<string>();
 		string s = string.Empty;
-		bool fin=false, openQuote=true;
+		bool inQuotes=false, openQuote=true;
 		
 		for(int n=0; n<text.Length; n++)
 		{
-			if (fin)
+			if (inQuotes)
 			{
 				if (text[n]=='\"')
 				{
@@ -259,7 +257,7 @@ public class DialogPopManager : UIManager
 						n++;
 					}
 					else
-						fin=false;
+						inQuotes=false;
 				}
 				else
 					s+=text[n];
@@ -275,7 +273,7 @@ public class DialogPopManager : UIManager
 				break;
 			case '\"':
 				if (openQuote) 
-					fin=true;
+					inQuotes=true;
 				else 
 					s+=text[n];
 				break;

@@ -34,18 +34,18 @@ public class LevelPopManager : PopUpUIManager
 	    if(pageobj)
 		    pageobj.gameObject.SetActive(true);
 	    soundPath = "LevelPop/" + _showPage;
-	    AudioClip cell = Resources.Load<AudioClip>(soundPath);
-	    if (cell)
+	    AudioClip clip = Resources.Load<AudioClip>(soundPath);
+	    if (clip)
 	    {
-		    audioGuid = AudioManager.Instance.PlayMusic(cell);
+		    audioGuid = AudioManager.Instance.PlayMusic(clip);
 	    }
-		StartCoroutine(delayClose(cell ? cell.length : 0f));
+		StartCoroutine(delayClose(clip ? clip.length : 0f));
 
     }
 
-	IEnumerator delayClose(float lengthd)
+	IEnumerator delayClose(float delay)
 	{
-		yield return new WaitForSeconds(lengthd);
+		yield return new WaitForSeconds(delay);
 		Close();
 	}
 

@@ -32,7 +32,7 @@ public class Indicators : MonoBehaviour {
 
         if (toolTips == null) return; 
 
-        ToolTips tips = Instantiate(toolTips) as ToolTips;
+        ToolTips tips = Instantiate(toolTips);
         tips.transform.SetParent(this.transform, false);
 
         if(dire == ToolTips.Direction.FACE_DEFAULT)

@@ -67,9 +67,9 @@ public class CollisionTriggerTool : BaseTool
     {
         if (!IsToolEnable()) return;
 
-        Collider2D[] colliders = filterColliders(hoverObjs);
-        OnToolHover(colliders);
-        if (colliders.Length > 0)
+        Collider2D[] hoveredColliders = filterColliders(hoverObjs);
+        OnToolHover(hoveredColliders);
+        if (hoveredColliders.Length > 0)
         {
             isHovered = true;
         }

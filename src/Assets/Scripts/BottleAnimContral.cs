@@ -5,7 +5,6 @@ using Spine.Unity;
 public class BottleAnimContral : MonoBehaviour {
 
 	private SkeletonGraphic[] _bottleAnimations;
-	private SkeletonGraphic _playingAnim;
 	// Use this for initialization
 	void Start () {
 		_bottleAnimations = this.gameObject.GetComponentsInChildren<SkeletonGraphic>();
@@ -17,13 +16,13 @@ public class BottleAnimContral : MonoBehaviour {
 
 	public void playAnim(int index)
 	{
-		_playingAnim = _bottleAnimations [index - 1];
-		_playingAnim.gameObject.SetActive (true);
-		_playingAnim.Skeleton.FindSlot ("6").a = 0;
-		_playingAnim.AnimationState.SetAnimation (0,"animation",false);
+		SkeletonGraphic bottleAnim = _bottleAnimations [index - 1];
+		bottleAnim.gameObject.SetActive (true);
+		bottleAnim.Skeleton.FindSlot ("6").a = 0;
+		bottleAnim.AnimationState.SetAnimation (0,"animation",false);
 		AudioManager.Instance.PlaySoundEffect ("UI/water_pour", 1F, 0F, true);
-		StartCoroutine (showwater1(_playingAnim));
-		StartCoroutine (delayBackTool(_playingAnim));
+		StartCoroutine (showwater1(bottleAnim));
+		StartCoroutine (delayBackTool(bottleAnim));
 	}
 
 	IEnumerator showwater1(SkeletonGraphic bottleAnim)
